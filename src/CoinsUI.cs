@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Behaves as CurrencyUI; coin handling depends on currencyType set to coins.
+/// </summary>
+public class CoinsUI : CurrencyUI {
+        
+}
