@@ -102,7 +102,7 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 		// from zero.
 		if(!storage.HasKey(SAVE_KEY) || storage.GetKeyVersion(SAVE_KEY) != SAVE_VERSION) {
 			memento = new Memento();
-			storage.Register(SAVE_KEY, memento);
+			storage.Register(SAVE_KEY, memento, SAVE_VERSION);
 			yield break;
 		}
 		memento = storage.Load<Memento>(SAVE_KEY);
@@ -376,7 +376,7 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 				// Only the price in the asked currency counts; the other currency gives 0 here.
 				if (pl.currency == currency)
 				{
-					cost += Mathf.RoundToInt(pl.price);
+					cost += Mathf.RoundToInt((float)pl.price);
 				}
 			}
 
@@ -615,7 +615,7 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 		if (immediately) {
 			Pool.Destroy(av.gameObject);
 		} else {
-			AvatarCloudFactory.instance.CreateCloudAvatarKiller(av);
+			AvatarCloudFactory.Instance.CreateCloudAvatarKiller(av);
 		}
 	}
 

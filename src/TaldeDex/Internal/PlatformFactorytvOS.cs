@@ -31,7 +31,7 @@ namespace TaldeDex.Internal
 
         public IAdColony NewAdColony()
         {
-            return new AdColonyNull();
+            return new AdColonyDummy();
         }
 
         public IChartboost NewChartboost()

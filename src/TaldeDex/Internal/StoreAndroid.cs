@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaldeDex.MiniJSON;
 
 namespace TaldeDex.Internal {
 	class StoreAndroid : IStoreImpl {

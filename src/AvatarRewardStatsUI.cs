@@ -1,0 +1,6 @@
+using System;
+using UnityEngine;
+
+public class AvatarRewardStatsUI : MonoBehaviour {
+	public void Exit() { throw new NotImplementedException("[vases]"); }
+}

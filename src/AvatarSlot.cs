@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AvatarSlot : MonoBehaviour {
+	public Avatar Avatar { get; set; }
+
+	public bool IsFree() {
+		return Avatar == null;
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class BlueVaseAvatarCloud : AvatarCloud {
+	public void UpdatePrice() {
+		throw new NotImplementedException("[fusion]");
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BuildReferences {
+	public GameObject towerBuildFx;
+	public GameObject context;
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ContinueReferences {
+	public Transform fusionCameraReference;
+	public Transform cameraReference;
+	public Transform storageVaseReference;
+}

@@ -1,0 +1,5 @@
+public class DefendState : GameState {
+	public override bool IsPlaying() {
+		return true;
+	}
+}

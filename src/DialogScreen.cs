@@ -1,0 +1,3 @@
+public class DialogScreen : SimpleScreenCanvas {
+	public enum ExitState { Positive, Negative }
+}

@@ -1,0 +1,5 @@
+public abstract class GameState {
+	public virtual bool IsPlaying() {
+		return false;
+	}
+}

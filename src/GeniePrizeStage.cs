@@ -1,0 +1,2 @@
+public class GeniePrizeStage : GenieStage {
+}

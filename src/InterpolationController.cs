@@ -1,0 +1,7 @@
+using System;
+
+public static class InterpolationController {
+	public static T CreateInterpolation<T>() where T : Interpolation {
+		throw new NotImplementedException("[core]");
+	}
+}

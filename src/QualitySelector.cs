@@ -1,0 +1,7 @@
+using System;
+
+public static class QualitySelector {
+	public static bool IsHD() {
+		throw new NotImplementedException("[core]");
+	}
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class RequiredButtons {
+	public bool currency;
+	public bool store;
+	public bool nextUnlock;
+}

@@ -1,0 +1,2 @@
+public class ShowAvCloud : AvatarCloud {
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class SimpleScreenCanvas : ScreenCanvas {
+	public RequiredButtons requiredButtons = new RequiredButtons();
+
+	protected void UpdateGeneralUI() { throw new NotImplementedException("[screens]"); }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SmoothFollow : MonoBehaviour {
+	private Transform target;
+
+	public void SetTarget(Transform target) {
+		this.target = target;
+	}
+}

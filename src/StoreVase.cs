@@ -1,0 +1,3 @@
+public class StoreVase : Vase {
+	public static StoreVase CurrentVase { get; private set; }
+}

@@ -1,0 +1,3 @@
+namespace TaldeDex {
+	public delegate void CustomDimensionCallback(CustomDimensionTrigger trigger, IGameMetrics gameMetrics, string data);
+}

@@ -1,0 +1,8 @@
+namespace TaldeDex {
+	public enum CustomDimensionTrigger {
+		Constructor,
+		EnterScreen,
+		LevelAchieved,
+		RemoteParamsVersion
+	}
+}

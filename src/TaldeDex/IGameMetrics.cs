@@ -1,0 +1,4 @@
+namespace TaldeDex {
+	public interface IGameMetrics {
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace TaldeDex {
+	public interface IGameTimer {
+		bool IsWaitting();
+		TimeSpan RemainingTime();
+	}
+}

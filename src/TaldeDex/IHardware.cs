@@ -1,0 +1,6 @@
+namespace TaldeDex {
+	public interface IHardware {
+		string GetMemoryInfo();
+		void EnableExitSystemDialog(bool enable);
+	}
+}

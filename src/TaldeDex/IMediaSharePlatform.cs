@@ -1,0 +1,7 @@
+namespace TaldeDex {
+	public interface IMediaSharePlatform {
+		void MailJSON(string json);
+		void ShareImage(string fileName);
+		void MailIssue(string logText, string screenshot);
+	}
+}

@@ -1,0 +1,6 @@
+namespace TaldeDex.Internal {
+	internal class FirebaseNull : IFirebase {
+		public void SendEvent(string kind, params string[] dicc) { }
+		public void SetCustomDimension(string dimension, string value) { }
+	}
+}

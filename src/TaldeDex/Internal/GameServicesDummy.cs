@@ -1,0 +1,25 @@
+using System;
+
+namespace TaldeDex.Internal {
+	internal class GameServicesDummy : IGameServices, IGameServicesInternal {
+		public void AutoSignIn() { }
+		public bool IsSignedIn() { return false; }
+		public void SignIn() { Log.d("TaldeDex.GameServicesDummy::SignIn()"); }
+		public void SignOut() { }
+		public string GetPlayerId() { return String.Empty; }
+		public string GetPlayerDisplayName() { return String.Empty; }
+		public void SubmitScore(int score) { }
+		public void GetLeaderboardScores(int maxResults) { }
+		public void SubmitAchievementProgress(string achievement, double percent) { }
+		public void SubmitAchievementComplete(string achievement) { }
+		public void ResetAchievements() { }
+		public void ShowLeaderboard() { }
+		public void ShowAchievements() { }
+
+		public IGameServices GetPublicInterface() { return this; }
+		public void SaveGameState(TimeSpan playTime, string data) { throw new NotImplementedException("[storage]"); }
+		public void LoadGameStateAsync() { throw new NotImplementedException("[storage]"); }
+		public void DeleteGameState() { }
+		public void EventIncrement(string id, int count) { }
+	}
+}

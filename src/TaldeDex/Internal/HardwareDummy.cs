@@ -1,0 +1,6 @@
+namespace TaldeDex.Internal {
+	internal class HardwareDummy : IHardware {
+		public string GetMemoryInfo() { return ""; }
+		public void EnableExitSystemDialog(bool enable) { }
+	}
+}

@@ -1,0 +1,5 @@
+namespace TaldeDex.Internal {
+	public interface IRemoteConfigReceiver {
+		bool UpdateParamFromRemote(string[] path, int idx, object value);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TweenWorldPosition : Tween {
+	public Vector3 from;
+	public Vector3 to;
+}

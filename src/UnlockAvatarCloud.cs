@@ -1,0 +1,3 @@
+public class UnlockAvatarCloud : AvatarCloud {
+	public bool locked;
+}

@@ -1,0 +1,3 @@
+public class UnlockGem {
+	public Avatar.AvatarRarity avatarRarity;
+}

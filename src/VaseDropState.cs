@@ -1,0 +1,5 @@
+public class VaseDropState : GameState {
+	public override bool IsPlaying() {
+		return true;
+	}
+}

@@ -1,0 +1,2 @@
+public class VaseOpenedState : GameState {
+}

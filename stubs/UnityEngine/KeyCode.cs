@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.KeyCode.
+namespace UnityEngine {
+	public enum KeyCode {
+		Escape = 27
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Screen: a fixed portrait phone screen.
+namespace UnityEngine {
+	public static class Screen {
+		public static float dpi => 320f;
+		public static int width => 1080;
+		public static int height => 1920;
+	}
+}
