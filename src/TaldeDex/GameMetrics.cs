@@ -2,6 +2,8 @@ using System;
 
 namespace TaldeDex {
 	public class GameMetrics : IGameMetrics {
+		public GameMetrics(IPersistentStorage storage, GameSettings gameSettings) { throw new NotImplementedException("[storage]"); }
+
 		public bool IsLeftHanded() { throw new NotImplementedException("[analytics]"); }
 
 		public int GetFeaturesBought() { throw new NotImplementedException("[analytics]"); }

@@ -1,7 +1,7 @@
 using System;
 
 namespace TaldeDex.Internal {
-	public class Store {
+	public class Store : IStore {
 		[Serializable]
 		public class Memento {
 			public SerializableDictionary<string, bool> features = new SerializableDictionary<string, bool>();
@@ -30,6 +30,20 @@ namespace TaldeDex.Internal {
 			public ProtectedInt count;
 			public DateTime lastFill;
 		}
+
+		public Store(IStoreImpl storeImpl, IPersistentStorage storage, IAnalytics analytics) { throw new NotImplementedException("[store]"); }
+
+		public int GetVCCount(string gemType) { throw new NotImplementedException("[store]"); }
+
+		public ProductListing GetProductListing(string sku) { throw new NotImplementedException("[store]"); }
+
+		public bool CanPurchase(string sku) { throw new NotImplementedException("[store]"); }
+
+		public void StartPurchase(string sku) { throw new NotImplementedException("[store]"); }
+
+		public void ResetProductPriceFactor(string sku) { throw new NotImplementedException("[store]"); }
+
+		public IGameTimer GetTimer(string timerId) { throw new NotImplementedException("[store]"); }
 
 		public void ConsumeGemsToActivateProduct(string gemType, int count, IProduct product) { throw new NotImplementedException("[store]"); }
 
