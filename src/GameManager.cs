@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -13,8 +12,35 @@ public class GameManager : Singleton<GameManager> {
 	// The game starts in the main menu.
 	public GameState gameState = new ContinueState();
 
+	private ScreenCanvas pauseScreenPrefab;
+	private ScreenCanvas pauseScreen;
+	private bool paused;
+
+	/// <summary>
+	/// Stops game time and shows the screen; time runs again once that screen has been removed.
+	/// </summary>
 	public void Pause(ScreenCanvas screen) {
-		throw new NotImplementedException("[core]");
+		Time.timeScale = 0;
+		pauseScreenPrefab = screen;
+		GameEventDispatcher.OnEndEnterScreenCanvas += OnEndEnterScreenCanvas;
+		ScreenCanvas.AddScreen(screen);
+		GameEventDispatcher.GamePaused();
+	}
+
+	private void OnEndEnterScreenCanvas(ScreenCanvas screen) {
+		if (screen.prefab != pauseScreenPrefab) return;
+		GameEventDispatcher.OnEndEnterScreenCanvas -= OnEndEnterScreenCanvas;
+		pauseScreen = screen;
+		paused = true;
+	}
+
+	private void Update() {
+		// A removed screen is destroyed and then equals null.
+		if (paused && pauseScreen == null) {
+			paused = false;
+			Time.timeScale = 1;
+			GameEventDispatcher.GameUnpaused();
+		}
 	}
 
 	public void ReloadScene() {

@@ -1,7 +1,25 @@
-using System;
+using System.Collections.Generic;
+using UnityEngine;
 
 public static class InterpolationController {
-	public static T CreateInterpolation<T>() where T : Interpolation {
-		throw new NotImplementedException("[core]");
+	private static Runner runner;
+
+	public static T CreateInterpolation<T>() where T : Interpolation, new() {
+		if (runner == null) {
+			GameObject go = new GameObject("InterpolationController");
+			Object.DontDestroyOnLoad(go);
+			runner = go.AddComponent<Runner>();
+		}
+		T interpolation = new T();
+		runner.interpolations.Add(interpolation);
+		return interpolation;
+	}
+
+	private class Runner : MonoBehaviour {
+		public readonly List<Interpolation> interpolations = new List<Interpolation>();
+
+		private void Update() {
+			interpolations.RemoveAll(interpolation => !interpolation.Step(Time.unscaledDeltaTime));
+		}
 	}
 }

@@ -20,6 +20,7 @@ public class TransitionHandler : MonoBehaviour
     /// </summary>
     public void Register()
     {
+        DontDestroyOnLoad(gameObject);
         SceneManager.sceneLoaded += OnSceneLoaded;
         soundEvent.Play(0);
         inTransition = true;

@@ -4,5 +4,6 @@ namespace TaldeDex {
 	public interface IGameTimer {
 		bool IsWaitting();
 		TimeSpan RemainingTime();
+		void Start();
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace TaldeDex {
 	public interface IStore {
 		int GetVCCount(string gemType);
@@ -6,5 +8,11 @@ namespace TaldeDex {
 		void StartPurchase(string sku);
 		void ResetProductPriceFactor(string sku);
 		IGameTimer GetTimer(string timerId);
+		// A balance changed: the currency and its new balance.
+		event Action<string, int> OnBalanceChanged;
+		// A purchase completed, by sku.
+		event Action<string> OnPurchaseCompleted;
+		// A purchase failed, by sku.
+		event Action<string> OnPurchaseFailed;
 	}
 }

@@ -5,8 +5,17 @@ using System.Reflection;
 
 namespace TaldeDex {
 	public static class RemoteGameDesign {
-		// Remote design values keyed "category.name" (name defaults to the field's); none are known yet.
+		// Remote design values keyed "category.name" (name defaults to the field's).
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+		/// <summary>
+		/// path[idx] is the category and path[idx + 1] the field name; the value waits for the type's
+		/// ProcessStaticParams, which runs when the type is first used.
+		/// </summary>
+		public static bool UpdateParamFromRemote(string[] path, int idx, object value) {
+			values[path[idx] + "." + path[idx + 1]] = value;
+			return true;
+		}
 
 		public static void ProcessStaticParams(Type type) {
 			if (values.Count == 0) return;

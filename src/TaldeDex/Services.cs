@@ -11,6 +11,8 @@ namespace TaldeDex {
 	/// </summary>
 	public class Services {
 		static Services instance;
+		// The game's own tag manager container; the remote parameter document is read from it.
+		const string TAG_MANAGER_CONTAINER = "YOUR_GTM_CONTAINER_ID";
 
 		bool ready;
 		Action backKeyAction;
@@ -47,26 +49,80 @@ namespace TaldeDex {
 			facebook = factory.NewFacebook();
 			facebook.SetGameMetrics(gameMetrics);
 			analytics = new Analytics(gameServices);
+			analytics.RegisterDriver(gameMetrics);
+			analytics.RegisterDriver(new AnalyticsFentara(gameServices, facebook, storage, gameMetrics));
+			analytics.RegisterDriver(new AnalyticsFirebase(factory.NewFirebase(), gameMetrics));
+			analytics.RegisterDriver(new AnalyticsGameAnalytics(factory.NewGameAnalytics(), gameMetrics));
+			analytics.RegisterDriver(new AnalyticsGoogleAnalytics(factory.NewGoogleAnalytics(), gameMetrics));
+			analytics.RegisterDriver(new AnalyticsFacebook(facebook));
+			analytics.RegisterDriver(new AnalyticsAppsFlyer(factory.NewAppsFlyer()));
+			analytics.RegisterDriver(new AnalyticsAnswers());
+			var hud = UnityEngine.Object.FindObjectOfType<DebugHUD>();
+			if (hud != null) analytics.RegisterDriver(hud);
 			storeImpl = factory.NewStore();
 			store = new Store(storeImpl, storage, analytics);
 			new StoreConfigurator(store).Setup(MiniJSON.Json.Deserialize(Resources.Load<TextAsset>("store").text) as Dictionary<string, object>);
+			var tagManager = factory.NewGoogleTagManager();
+			tagManager.Init(TAG_MANAGER_CONTAINER);
+			ApplyRemoteParams(tagManager.GetString("remote_params"));
 			i18n = new LocalizationSupport();
 			storage.EnableCloudSave(gameSettings.GetBool("_CLOUDSAVE", true));
 			ready = true;
 			Log.i("Services ready");
 		}
 
+		/// <summary>
+		/// Routes each value of a remote parameter document by its path of keys, the first key naming
+		/// the receiver; a key nobody takes is ignored. Design values wait in RemoteGameDesign until
+		/// their type is first used.
+		/// </summary>
+		public void ApplyRemoteParams(string json) {
+			var doc = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+			if (doc == null) return;
+			foreach (var kv in doc) RouteRemoteParam(new List<string> { kv.Key }, kv.Value);
+		}
+
+		void RouteRemoteParam(List<string> path, object value) {
+			var group = value as Dictionary<string, object>;
+			if (group != null) {
+				foreach (var kv in group) RouteRemoteParam(new List<string>(path) { kv.Key }, kv.Value);
+				return;
+			}
+			string[] p = path.ToArray();
+			switch (p[0]) {
+			case "analytics":
+				analytics.UpdateParamFromRemote(p, 1, value);
+				break;
+			case "facebook":
+				facebook.GetPublicInterface().UpdateParamFromRemote(p, 1, value);
+				break;
+			case "products":
+			case "batch":
+				store.UpdateParamFromRemote(p, 0, value);
+				break;
+			case "design":
+				RemoteGameDesign.UpdateParamFromRemote(p, 1, value);
+				break;
+			}
+		}
+
 		public static IEnumerator WaitForInit() {
 			while (instance == null || !instance.ready) yield return null;
 		}
 
-		public static string GetMetaData() { throw new NotImplementedException("[services]"); }
+		/// <summary>The platform store's init metadata: the app identifier and the game's version.</summary>
+		public static string GetMetaData() {
+			return MiniJSON.Json.Serialize(new Dictionary<string, object> {
+				{ "identifier", Application.identifier },
+				{ "version", typeof(Services).Assembly.GetName().Version.ToString() }
+			});
+		}
 
 		public bool InitReady() { return ready; }
 
 		public LocalizationSupport GetI18NSupport() { return i18n; }
 
-		public void OpenStoreForUpdate() { throw new NotImplementedException("[services]"); }
+		public void OpenStoreForUpdate() { storeImpl.RequestReview(); }
 
 		public IGameMetrics GetGameMetrics() { return gameMetrics; }
 

@@ -66,6 +66,7 @@ namespace UnityEngine {
 
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
 	}
 
 	public class Collider : Component {
@@ -75,6 +76,8 @@ namespace UnityEngine {
 	// Camera.main is the first enabled camera of the active objects. The view is a 10 x 10 world-unit square
 	// centred on the camera (Unity's default orthographic size on a square view); z is the depth in front of it.
 	public class Camera : Behaviour {
+		public float orthographicSize { get; set; } = 5f;
+
 		public static Camera main {
 			get {
 				foreach (var go in EngineHost.objects) {

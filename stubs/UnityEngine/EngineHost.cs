@@ -20,6 +20,9 @@ namespace UnityEngine {
 
 		public static void SetPlatform(RuntimePlatform platform) => Application.platformValue = platform;
 
+		// The device's memory in MB that SystemInfo.systemMemorySize reports until Reset.
+		public static void SetSystemMemorySize(int megabytes) => SystemInfo.memorySize = megabytes;
+
 		// Input.GetKeyDown(key) is true during the next frame.
 		public static void PressKey(KeyCode key) => Input.pressed.Add(key);
 
@@ -65,7 +68,7 @@ namespace UnityEngine {
 			Input.down.Clear();
 		}
 
-		// Destroys every object at once (OnDestroy runs) and resets Time, keys and the pending scene load.
+		// Destroys every object at once (OnDestroy runs) and resets Time, keys, the device's memory and the pending scene load.
 		public static void Reset() {
 			foreach (var go in objects.ToArray()) if (go.transform.parentT == null) DestroyNow(go);
 			objects.Clear();
@@ -80,6 +83,7 @@ namespace UnityEngine {
 			Time.frameCount = 0;
 			Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.timeScale = 1f;
+			SystemInfo.memorySize = null;
 		}
 
 		static List<MonoBehaviour> Scripts() {

@@ -64,6 +64,12 @@ namespace UnityEngine {
 			return default(T);
 		}
 
+		public T[] GetComponents<T>() {
+			var list = new List<T>();
+			foreach (var c in components) if (c is T t) list.Add(t);
+			return list.ToArray();
+		}
+
 		public T GetComponentInChildren<T>(bool includeInactive = false) {
 			var all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);

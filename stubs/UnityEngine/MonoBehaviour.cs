@@ -12,6 +12,7 @@ namespace UnityEngine {
 		public override string name { get => go?.name; set => go.name = value; }
 
 		public T GetComponent<T>() => go.GetComponent<T>();
+		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 

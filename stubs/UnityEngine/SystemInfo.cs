@@ -16,7 +16,10 @@ namespace UnityEngine {
 		public static bool supportsAccelerometer => false;
 		public static bool supportsGyroscope => false;
 		public static bool supportsLocationService => false;
-		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
+		internal static int? memorySize;
+
+		// The machine's memory unless EngineHost.SetSystemMemorySize chose a device's.
+		public static int systemMemorySize => memorySize ?? (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
 
 		public static string deviceUniqueIdentifier { get; } = Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(
 			File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName)));

@@ -10,6 +10,7 @@ namespace UnityEngine {
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
+		public Quaternion rotation { get => localRotation; set => localRotation = value; }
 
 		public Vector3 position {
 			get => parentT == null ? localPosition : parentT.position + localPosition;

@@ -42,9 +42,8 @@ internal class AnalyticsGameAnalytics : IAnalyticsDriver {
 	}
 
 	public void RegisterPurchase(ProductListing listing, string orderId, string storeName, string itemType, string cartType, string receipt, string signature) {
-		// Price is sent in hundredths, truncated, e.g. 0.99 becomes 99; a value that rounds below
-		// the exact cent loses one.
-		gameAnalytics.AddBusinessEventWithCurrency(listing.currency, (int)(listing.price * 100), itemType, listing.sku, cartType, receipt, storeName, signature);
+		// Price is sent in hundredths, rounded, e.g. 19.99 becomes 1999.
+		gameAnalytics.AddBusinessEventWithCurrency(listing.currency, (int)System.Math.Round(listing.price * 100), itemType, listing.sku, cartType, receipt, storeName, signature);
 	}
 
 	public void SinkVirtualResource(string gemType, float amount, string itemType, string itemId) {

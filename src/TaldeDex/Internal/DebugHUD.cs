@@ -26,8 +26,8 @@ namespace TaldeDex.Internal {
 		}
 
 		/// <summary>
-		/// For example, 16 frames over 0.27 s gives about 59 fps. Subtracting 0.25 carries the
-		/// extra 0.02 s into the next window.
+		/// For example, 16 frames over 0.27 s gives 60 fps. The next window starts from zero time as
+		/// it starts from zero frames.
 		/// </summary>
 		private void Update() {
 			frameCount++;
@@ -35,7 +35,7 @@ namespace TaldeDex.Internal {
 			if (dt > 1.0f / updateRate) {
 				fps = frameCount / dt;
 				frameCount = 0;
-				dt -= 1.0f / updateRate;
+				dt = 0;
 				UpdateFields();
 			}
 		}

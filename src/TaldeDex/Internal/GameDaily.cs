@@ -1,11 +1,24 @@
-using System;
+using System.Collections.Generic;
 
 namespace TaldeDex.Internal {
+	/// <summary>
+	/// A daily reward's list of rewards, as the store settings give it.
+	/// </summary>
 	public class GameDaily {
-		public void UpdateConfig(string id) { throw new NotImplementedException("[store]"); }
+		string id;
+		List<string> rewards = new List<string>();
 
-		public void AddReward(string reward) { throw new NotImplementedException("[store]"); }
+		public void UpdateConfig(string id) {
+			this.id = id;
+			rewards.Clear();
+		}
 
-		public void CheckAfterUpdate() { throw new NotImplementedException("[store]"); }
+		public void AddReward(string reward) {
+			rewards.Add(reward);
+		}
+
+		public void CheckAfterUpdate() {
+			Log.d("Daily {0} has {1} rewards", id, rewards.Count);
+		}
 	}
 }

@@ -17,8 +17,12 @@ namespace TaldeDex.Internal {
 		public void ShowAchievements() { }
 
 		public IGameServices GetPublicInterface() { return this; }
-		public void SaveGameState(TimeSpan playTime, string data) { throw new NotImplementedException("[storage]"); }
-		public void LoadGameStateAsync() { throw new NotImplementedException("[storage]"); }
+		// Answers at once through PlatformServices, as native game services do: saved, and no cloud data.
+		public void SaveGameState(TimeSpan playTime, string data) {
+			Log.d("TaldeDex.GameServicesDummy::SaveGameState({0}, {1})", (long)playTime.TotalMilliseconds, data);
+			UnityEngine.Object.FindObjectOfType<PlatformServices>().SendMessage("SendGameStateSaved", String.Empty);
+		}
+		public void LoadGameStateAsync() { UnityEngine.Object.FindObjectOfType<PlatformServices>().SendMessage("SendGameStateNotFound", String.Empty); }
 		public void DeleteGameState() { }
 		public void EventIncrement(string id, int count) { }
 	}

@@ -9,20 +9,52 @@ namespace TaldeDex.Internal {
 	public class PlatformServices : MonoBehaviour {
 		public Texture2D facebookDefaultImage;
 
-		public void SendProductListing(string json) { throw new NotImplementedException("[store]"); }
+		// The SDK starts with the scene.
+		void Awake() { Services.GetInstance(); }
 
-		public void SendProductActivation(string json) { throw new NotImplementedException("[store]"); }
+		// The back key (Escape) runs the action set last.
+		void Update() {
+			if (!Input.GetKeyDown(KeyCode.Escape)) return;
+			var action = Services.GetInstance().GetBackKeyAction();
+			if (action != null) action();
+		}
 
-		public void SendGameStateLoaded(string json) { throw new NotImplementedException("[storage]"); }
+		public void SendProductListing(string json) { ((Store)Services.GetInstance().GetStore()).UpdateListing(new MessageProductListing(json)); }
 
-		public void SendGameStateSaved(string msg) { throw new NotImplementedException("[storage]"); }
+		public void SendProductActivation(string json) { ((Store)Services.GetInstance().GetStore()).ActivateProduct(new MessageProductActivation(json)); }
 
-		public void SendGameStateNotFound(string msg) { throw new NotImplementedException("[storage]"); }
+		// A cloud memento newer by play time is adopted at once.
+		public void SendGameStateLoaded(string json) {
+			var msg = new MessageGameStateLoad(json);
+			if (Storage().LoadFromCloud(msg.playtime, msg.data)) Storage().ConflictResolveRemote();
+		}
 
-		public void SendFacebookAccountUpdate(string msg) { throw new NotImplementedException("[analytics]"); }
+		public void SendGameStateSaved(string msg) { Storage().GameCenterSaveComplete(); }
 
-		public void SendSetUserEmail(string email) { throw new NotImplementedException("[analytics]"); }
+		public void SendGameStateNotFound(string msg) { Storage().CloudDataNotFound(); }
 
-		public void SendLeaderboardScores(string json) { throw new NotImplementedException("[analytics]"); }
+		void OnApplicationPause(bool paused) {
+			if (paused) Storage().SaveToCloud();
+		}
+
+		void OnApplicationQuit() { Storage().SaveToCloud(); }
+
+		static PersistentStorageGameServices Storage() { return (PersistentStorageGameServices)Services.GetInstance().GetPersistentStorage(); }
+
+		// The Facebook account changed (login, logout, permissions): listeners query it again.
+		public event Action OnFacebookAccountUpdate;
+
+		public event Action<MessageLeaderboardScores> OnLeaderboardScores;
+
+		public void SendFacebookAccountUpdate(string msg) {
+			if (OnFacebookAccountUpdate != null) OnFacebookAccountUpdate();
+		}
+
+		public void SendSetUserEmail(string email) { Services.GetInstance().GetAnalytics().SetUserEmail(email); }
+
+		public void SendLeaderboardScores(string json) {
+			var msg = new MessageLeaderboardScores(json);
+			if (OnLeaderboardScores != null) OnLeaderboardScores(msg);
+		}
 	}
 }
