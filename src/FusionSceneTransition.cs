@@ -122,7 +122,7 @@ public class FusionSceneTransition : Singleton<FusionSceneTransition> {
 
         float timer = 0;
         while (timer < time) {
-            timer += Time.deltaTime;
+            timer += Time.unscaledDeltaTime;
             tempColor.a = Mathf.Lerp(from, to, timer / time);
             CameraController.Instance.SetOverlayColor(tempColor);
             yield return null;

@@ -1,8 +1,30 @@
-using System;
+using TaldeDex;
 using UnityEngine;
+using UnityEngine.UI;
 
+/// <summary>
+/// The label beside a highlighted reward jar: its name and what it gives.
+/// </summary>
 public class RewardVaseInfo : MonoBehaviour {
-	public void Setup(int jarLevel, int coins, int gems, int avatars) { throw new NotImplementedException("[vases]"); }
+	private const string JAR_SKU_FORMAT = "reward.jar{0}";
+	private const string AVATARS_FORMAT = "x{0}";
 
-	public void TurnOff() { throw new NotImplementedException("[vases]"); }
+	[SerializeField]
+	private Text nameText;
+	[SerializeField]
+	private Text coinsText;
+	[SerializeField]
+	private Text gemsText;
+	[SerializeField]
+	private Text avatarsText;
+
+	public void Setup(int jarLevel, int coins, int gems, int avatars) {
+		nameText.text = Services.GetInstance().GetI18NSupport().LocalizeString(string.Format(JAR_SKU_FORMAT, jarLevel));
+		coinsText.text = coins.ToString();
+		gemsText.text = gems.ToString();
+		avatarsText.text = string.Format(AVATARS_FORMAT, avatars);
+		gameObject.SetActive(true);
+	}
+
+	public void TurnOff() { gameObject.SetActive(false); }
 }

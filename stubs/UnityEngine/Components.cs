@@ -92,6 +92,10 @@ namespace UnityEngine {
 			var p = position + transform.position * -1f;
 			return new Vector3(p.x / 10f + 0.5f, p.y / 10f + 0.5f, p.z);
 		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position) {
+			return transform.position + new Vector3((position.x / Screen.width - 0.5f) * 10f, (position.y / Screen.height - 0.5f) * 10f, position.z);
+		}
 	}
 
 	// A screen-space canvas covering the whole screen.

@@ -3,7 +3,9 @@ using System;
 
 namespace UnityEngine {
 	public static class Random {
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		public static void InitState(int seed) => rng = new System.Random(seed);
 
 		public static float value => (float)rng.NextDouble();
 

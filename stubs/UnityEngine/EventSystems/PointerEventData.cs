@@ -1,4 +1,6 @@
-// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData (no member is read).
+// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData: the pointer's screen position.
 namespace UnityEngine.EventSystems {
-	public class PointerEventData { }
+	public class PointerEventData {
+		public Vector2 position { get; set; }
+	}
 }

@@ -9,6 +9,10 @@ namespace UnityEngine.Events {
 			listeners.Add(call);
 		}
 
+		public void RemoveAllListeners() {
+			listeners.Clear();
+		}
+
 		public void Invoke() {
 			foreach (var call in listeners.ToArray()) {
 				call();

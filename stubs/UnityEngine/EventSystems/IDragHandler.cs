@@ -1,0 +1,6 @@
+// Stand-in for Unity's UnityEngine.EventSystems.IDragHandler.
+namespace UnityEngine.EventSystems {
+	public interface IDragHandler {
+		void OnDrag(PointerEventData eventData);
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for Unity's UnityEngine.EventSystems.IPointerUpHandler.
+namespace UnityEngine.EventSystems {
+	public interface IPointerUpHandler {
+		void OnPointerUp(PointerEventData eventData);
+	}
+}
