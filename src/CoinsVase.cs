@@ -49,15 +49,6 @@ public class CoinsVase : Vase {
 		cart.AddProduct(GetCurrentSku());
 	}
 
-	public override bool CloudsVisibles() {
-		foreach (CloudSlot slot in cloudSlots) {
-			if (slot.cloud != null && slot.cloud.activeInHierarchy) {
-				return true;
-			}
-		}
-		return false;
-	}
-
 	public override bool CanCheckout() { return cart == null || cart.CanPurchase(); }
 
 	public override void Checkout(ShoppingCart.CheckoutCallback callback) {

@@ -12,7 +12,6 @@ public class GameManager : Singleton<GameManager> {
 	// The game starts in the main menu.
 	public GameState gameState = new ContinueState();
 
-	private ScreenCanvas pauseScreenPrefab;
 	private ScreenCanvas pauseScreen;
 	private bool paused;
 
@@ -21,17 +20,9 @@ public class GameManager : Singleton<GameManager> {
 	/// </summary>
 	public void Pause(ScreenCanvas screen) {
 		Time.timeScale = 0;
-		pauseScreenPrefab = screen;
-		GameEventDispatcher.OnEndEnterScreenCanvas += OnEndEnterScreenCanvas;
-		ScreenCanvas.AddScreen(screen);
-		GameEventDispatcher.GamePaused();
-	}
-
-	private void OnEndEnterScreenCanvas(ScreenCanvas screen) {
-		if (screen.prefab != pauseScreenPrefab) return;
-		GameEventDispatcher.OnEndEnterScreenCanvas -= OnEndEnterScreenCanvas;
-		pauseScreen = screen;
+		pauseScreen = ScreenCanvas.AddScreen(screen);
 		paused = true;
+		GameEventDispatcher.GamePaused();
 	}
 
 	private void Update() {

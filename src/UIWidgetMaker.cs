@@ -74,7 +74,7 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker> {
 
 	GameObject AtOrigin(GameObject prefab, Transform origin) {
 		GameObject widget = OnCanvas(prefab);
-		widget.transform.localPosition = Utils.WorldToCanvas(origin.position, canvas);
+		widget.transform.position = Utils.WorldToCanvas(origin.position, canvas);
 		return widget;
 	}
 

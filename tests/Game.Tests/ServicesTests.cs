@@ -138,10 +138,9 @@ namespace Game.Tests {
 			}
 		}
 
-		// A remote design document, as the tag manager delivers it; Log reads it when first used.
+		// A remote design document, as the tag manager delivers it.
 		static void SetLogLevel(string level) {
 			Services.GetInstance().ApplyRemoteParams("{\"design\":{\"DEBUG\":{\"currentLevel\":\"" + level + "\"}}}");
-			RemoteGameDesign.ProcessStaticParams(typeof(Log));
 		}
 
 		[Fact]

@@ -194,11 +194,18 @@ namespace Game.Tests {
 			EngineHost.Frame(3f);
 			Assert.Equal(TimeSpan.FromSeconds(5), Metrics().GetPlayTime());
 
+			// A scene load brings the scene's own PlatformServices; the SDK's first one goes on counting.
+			EngineHost.SetSceneBuilder(name => new GameObject("PlatformServices").AddComponent<PlatformServices>());
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+			EngineHost.Frame(1f);
+			EngineHost.SetSceneBuilder(null);
+			Assert.Equal(TimeSpan.FromSeconds(6), Metrics().GetPlayTime());
+
 			storage.SaveAll();
 			Restart(prefs);
 			EngineHost.Frame(1f);
 
-			Assert.Equal(TimeSpan.FromSeconds(6), Metrics().GetPlayTime());
+			Assert.Equal(TimeSpan.FromSeconds(7), Metrics().GetPlayTime());
 			Assert.Empty(EngineHost.Errors);
 		}
 

@@ -9,8 +9,18 @@ namespace TaldeDex.Internal {
 	public class PlatformServices : MonoBehaviour {
 		public Texture2D facebookDefaultImage;
 
-		// The SDK starts with the scene.
-		void Awake() { Services.GetInstance(); }
+		static PlatformServices current;
+
+		// The SDK starts with the first scene and its host stays through scene loads; a later scene's copy leaves.
+		void Awake() {
+			if (current != null && current != this) {
+				Destroy(gameObject);
+				return;
+			}
+			current = this;
+			DontDestroyOnLoad(gameObject);
+			Services.GetInstance();
+		}
 
 		// The back key (Escape) runs the action set last.
 		void Update() {
