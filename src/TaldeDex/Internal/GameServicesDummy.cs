@@ -1,6 +1,10 @@
 using System;
 
 namespace TaldeDex.Internal {
+	/// <summary>
+	/// The game-services stand-in of the non-Android factory: nobody is signed in; a save answers
+	/// saved and a load answers no cloud data, through PlatformServices as the native services do.
+	/// </summary>
 	internal class GameServicesDummy : IGameServices, IGameServicesInternal {
 		public void AutoSignIn() { }
 		public bool IsSignedIn() { return false; }
