@@ -7,36 +7,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests {
 	public class CoreTests {
-		// Serialized fields are set by name, as a scene sets them.
-		static void Set(object target, string field, object value) {
-			for (var t = target.GetType(); t != null; t = t.BaseType) {
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) {
-					f.SetValue(target, value);
-					return;
-				}
-			}
-			throw new ArgumentException(field);
-		}
-
-		static object Get(object target, string field) {
-			for (var t = target.GetType(); ; t = t.BaseType) {
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(target);
-			}
-		}
-
 		static void Near(Vector3 expected, Vector3 actual) {
 			Assert.Equal(expected.x, actual.x, 3);
 			Assert.Equal(expected.y, actual.y, 3);
 			Assert.Equal(expected.z, actual.z, 3);
-		}
-
-		static void Frames(int count, float seconds) {
-			for (int i = 0; i < count; i++) EngineHost.Frame(seconds);
 		}
 
 		static Tower MakeTower(out Transform built, out GameObject ground, out GameObject rock) {

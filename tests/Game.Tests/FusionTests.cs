@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests {
@@ -17,18 +18,6 @@ namespace Game.Tests {
 		public FusionTests() { Console.SetOut(output); }
 
 		public void Dispose() { Console.SetOut(console); }
-
-		// Serialized fields are set by name, as a scene sets them.
-		static FieldInfo Field(object target, string name) {
-			for (var t = target.GetType(); ; t = t.BaseType) {
-				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (f != null) return f;
-			}
-		}
-
-		static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
-
-		static object Get(object target, string field) { return Field(target, field).GetValue(target); }
 
 		static void Frames(float seconds, float step = 0.1f) {
 			for (float t = 0; t < seconds - 1e-4f; t += step) EngineHost.Frame(step);

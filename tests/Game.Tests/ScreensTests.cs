@@ -8,32 +8,10 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests {
 	public class ScreensTests {
-		// Serialized fields are set by name, as a scene sets them.
-		static void Set(object target, string field, object value) {
-			for (var t = target.GetType(); t != null; t = t.BaseType) {
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) {
-					f.SetValue(target, value);
-					return;
-				}
-			}
-			throw new ArgumentException(field);
-		}
-
-		static object Get(object target, string field) {
-			for (var t = target.GetType(); ; t = t.BaseType) {
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(target);
-			}
-		}
-
-		static void Frames(int count, float seconds = 0.1f) {
-			for (int i = 0; i < count; i++) EngineHost.Frame(seconds);
-		}
-
 		static GameObject Child(GameObject parent, string name) {
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);

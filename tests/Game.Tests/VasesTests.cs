@@ -6,38 +6,14 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests {
 	public class VasesTests {
-		const BindingFlags FIELDS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-		// Serialized fields are set by name, as a scene sets them.
-		static void Set(object target, string field, object value) {
-			for (var t = target.GetType(); t != null; t = t.BaseType) {
-				var f = t.GetField(field, FIELDS);
-				if (f != null) {
-					f.SetValue(target, value);
-					return;
-				}
-			}
-			throw new ArgumentException(field);
-		}
-
-		static object Get(object target, string field) {
-			for (var t = target.GetType(); ; t = t.BaseType) {
-				var f = t.GetField(field, FIELDS);
-				if (f != null) return f.GetValue(target);
-			}
-		}
-
 		static T With<T>(T target, params (string, object)[] fields) {
 			foreach (var (field, value) in fields) Set(target, field, value);
 			return target;
-		}
-
-		static void Frames(int count, float seconds) {
-			for (int i = 0; i < count; i++) EngineHost.Frame(seconds);
 		}
 
 		static (int, int) Balances() {
