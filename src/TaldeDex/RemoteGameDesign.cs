@@ -8,16 +8,25 @@ namespace TaldeDex {
 		// Remote design values keyed "category.name" (name defaults to the field's).
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
+		// Types whose static params were processed: they take later values at once.
+		static readonly HashSet<Type> processed = new HashSet<Type>();
+
 		/// <summary>
-		/// path[idx] is the category and path[idx + 1] the field name; the value waits for the type's
-		/// ProcessStaticParams, which runs when the type is first used.
+		/// path[idx] is the category and path[idx + 1] the field name; a type not used yet takes the
+		/// value in its ProcessStaticParams, which runs when the type is first used.
 		/// </summary>
 		public static bool UpdateParamFromRemote(string[] path, int idx, object value) {
 			values[path[idx] + "." + path[idx + 1]] = value;
+			foreach (Type type in processed) Apply(type);
 			return true;
 		}
 
 		public static void ProcessStaticParams(Type type) {
+			processed.Add(type);
+			Apply(type);
+		}
+
+		static void Apply(Type type) {
 			if (values.Count == 0) return;
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
 				var attr = (GameDesignParamAttribute)Attribute.GetCustomAttribute(f, typeof(GameDesignParamAttribute));

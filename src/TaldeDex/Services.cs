@@ -80,8 +80,6 @@ namespace TaldeDex {
 			var doc = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 			if (doc == null) return;
 			foreach (var kv in doc) RouteRemoteParam(new List<string> { kv.Key }, kv.Value);
-			// Log is in use before the document comes, so its level is applied now.
-			RemoteGameDesign.ProcessStaticParams(typeof(Log));
 		}
 
 		void RouteRemoteParam(List<string> path, object value) {

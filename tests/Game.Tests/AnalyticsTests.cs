@@ -400,11 +400,9 @@ namespace Game.Tests {
 				Assert.False(facebook.HavePublishPermissions());
 				FramesUntil(() => endpoint.Posts.Count == 1);
 				Assert.Equal("/remote", endpoint.Posts[0].path);
-				// What FusionPlatform's static constructor runs on its first use (other tests may have used it).
-				RemoteGameDesign.ProcessStaticParams(typeof(FusionPlatform));
 				Assert.Equal(2, typeof(FusionPlatform).GetField("autoSuccessFuses", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+				// Design values stay for the process: the default goes back for the other tests.
 				Services.GetInstance().ApplyRemoteParams("{\"design\":{\"FUSION\":{\"autoSuccessFuses\":10}}}");
-				RemoteGameDesign.ProcessStaticParams(typeof(FusionPlatform));
 			}
 			Assert.Empty(EngineHost.Errors);
 		}
