@@ -12,8 +12,16 @@ public class GameManager : Singleton<GameManager> {
 	// The game starts in the main menu.
 	public GameState gameState = new ContinueState();
 
+	[SerializeField]
+	GameplayScreen mainScreen;
+
 	private ScreenCanvas pauseScreen;
 	private bool paused;
+
+	// The main scene starts on its main screen, also when it is loaded again; a scene without one starts on none.
+	private void Start() {
+		if (mainScreen != null) ScreenCanvas.AddScreen(mainScreen);
+	}
 
 	/// <summary>
 	/// Stops game time and shows the screen; time runs again once that screen has been removed.

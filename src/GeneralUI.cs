@@ -69,6 +69,9 @@ public class GeneralUI : Singleton<GeneralUI> {
 		coinsUI.gameObject.SetActive(buttons.currency);
 		storeBtn.SetActive(buttons.store);
 		nextUnlock.SetActive(buttons.nextUnlock);
+		fusionBtn.SetActive(buttons.fusion);
+		settingsBtn.SetActive(buttons.settings);
+		progressBtn.SetActive(buttons.progress);
 	}
 
 	public void ShowFusionBtn(bool show) { fusionBtn.SetActive(show); }

@@ -3,4 +3,7 @@ public class RequiredButtons {
 	public bool currency;
 	public bool store;
 	public bool nextUnlock;
+	public bool fusion;
+	public bool settings;
+	public bool progress;
 }

@@ -32,7 +32,12 @@ namespace TaldeDex {
 				var attr = (GameDesignParamAttribute)Attribute.GetCustomAttribute(f, typeof(GameDesignParamAttribute));
 				object v;
 				if (attr == null || !values.TryGetValue(attr.category + "." + (string.IsNullOrEmpty(attr.name) ? f.Name : attr.name), out v)) continue;
-				f.SetValue(null, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v.ToString(), true) : Convert.ChangeType(v, f.FieldType, CultureInfo.InvariantCulture));
+				// A value the field can't take is skipped: it stops neither the other values nor the type.
+				try {
+					f.SetValue(null, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v.ToString(), true) : Convert.ChangeType(v, f.FieldType, CultureInfo.InvariantCulture));
+				} catch (Exception e) {
+					Log.w("Remote design value {0}.{1} = {2} refused: {3}", type.Name, f.Name, v, e.Message);
+				}
 			}
 		}
 	}

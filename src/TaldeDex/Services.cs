@@ -27,6 +27,11 @@ namespace TaldeDex {
 		Store store;
 		INotifications notifications;
 		LocalizationSupport i18n;
+		IAdColony adColony;
+		IChartboost chartboost;
+		IVungle vungle;
+		IHardware hardware;
+		IMediaSharePlatform mediaShare;
 
 		public static Services GetInstance() {
 			if (instance == null) {
@@ -46,6 +51,14 @@ namespace TaldeDex {
 			gameMetrics = new GameMetrics(storage, gameSettings);
 			storage.SetGameMetrics(gameMetrics);
 			notifications = factory.NewNotifications();
+			adColony = factory.NewAdColony();
+			adColony.Init();
+			chartboost = factory.NewChartboost();
+			chartboost.Init();
+			vungle = factory.NewVungle();
+			vungle.Init();
+			hardware = factory.NewHardware();
+			mediaShare = factory.NewMediaShare();
 			facebook = factory.NewFacebook();
 			facebook.SetGameMetrics(gameMetrics);
 			analytics = new Analytics(gameServices);
@@ -67,6 +80,7 @@ namespace TaldeDex {
 			ApplyRemoteParams(tagManager.GetString("remote_params"));
 			i18n = new LocalizationSupport();
 			storage.EnableCloudSave(gameSettings.GetBool("_CLOUDSAVE", true));
+			facebook.ActivateApp();
 			ready = true;
 			Log.i("Services ready");
 		}
@@ -106,6 +120,12 @@ namespace TaldeDex {
 			}
 		}
 
+		/// <summary>Builds the services again over what the storage holds now, as a restart of the game does.</summary>
+		internal static void Restart() {
+			instance = null;
+			GetInstance();
+		}
+
 		public static IEnumerator WaitForInit() {
 			while (instance == null || !instance.ready) yield return null;
 		}
@@ -129,6 +149,18 @@ namespace TaldeDex {
 		public INotifications GetNotifications() { return notifications; }
 
 		public IFacebook GetFacebook() { return facebook.GetPublicInterface(); }
+
+		public IGameServices GetGameServices() { return gameServices.GetPublicInterface(); }
+
+		public IAdColony GetAdColony() { return adColony; }
+
+		public IChartboost GetChartboost() { return chartboost; }
+
+		public IVungle GetVungle() { return vungle; }
+
+		public IHardware GetHardware() { return hardware; }
+
+		public IMediaSharePlatform GetMediaShare() { return mediaShare; }
 
 		public IStore GetStore() { return store; }
 

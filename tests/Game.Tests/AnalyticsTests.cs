@@ -351,6 +351,19 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void PauseAndResumeReachFentaraAsSuspendAndResume() {
+			Start(RuntimePlatform.LinuxPlayer);
+			using (var endpoint = new Endpoint()) {
+				Services.GetInstance().ApplyRemoteParams(FentaraUrls(endpoint.Url));
+				EngineHost.SendApplicationPause(true);
+				EngineHost.SendApplicationPause(false);
+				FramesUntil(() => endpoint.Posts.Count == 1);
+				Assert.Equal(new[] { "GameLaunch", "Suspend", "Resume" }, Regs(endpoint.Posts[0].body).Select(r => (string)r["type"]));
+			}
+			Assert.Empty(EngineHost.Errors);
+		}
+
+		[Fact]
 		public void FentaraQueueSurvivesARestart() {
 			string prefs = World.Fresh();
 			Scene();
@@ -366,7 +379,7 @@ namespace Game.Tests {
 				Services.GetInstance().ApplyRemoteParams(FentaraUrls(endpoint.Url));
 				FramesUntil(() => endpoint.Posts.Count == 1);
 				var regs = Regs(endpoint.Posts[0].body);
-				Assert.Equal(new[] { "GameLaunch", "Event", "GameLaunch" }, regs.Select(r => (string)r["type"]));
+				Assert.Equal(new[] { "GameLaunch", "Event", "Suspend", "GameLaunch" }, regs.Select(r => (string)r["type"]));
 				Assert.Equal("BeforeRestart", regs[1]["action"]);
 			}
 			Assert.Empty(EngineHost.Errors);

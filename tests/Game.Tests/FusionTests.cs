@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using TaldeDex;
 using TaldeDex.Internal;
@@ -135,6 +136,24 @@ namespace Game.Tests {
 			Set(genie, "dialog", s.dialog);
 			Set(Make<GenieUIPanel>("GenieUIPanel"), "tipText", Label(null));
 
+			Fusion(s);
+
+			// The button to the fusion scene, over the main screen.
+			s.main = ScreenPrefab<ScreenCanvas>("MainScreen");
+			var button = Prefab("GoToFusion");
+			button.AddComponent<Animator>();
+			Set(button.AddComponent<SoundEvent>(), "soundEvents", new[] { "sfx_press", "sfx_locked", "sfx_unlock" });
+			s.button = button.AddComponent<GoToFussionScreenButton>();
+			Set(s.button, "mainScreen", s.main);
+			button.SetActive(true);
+
+			Frames(0.2f);
+			ScreenCanvas.AddScreen(s.main);
+			return s;
+		}
+
+		// The fusion scene's parts: its screen, the camera's way there and the platform with its fuse button.
+		static void Fusion(Scene s) {
 			// The fusion screen with its labels and messages.
 			s.fusionScreen = ScreenPrefab<FusionScreen>("FusionScreen");
 			foreach (var label in new[] { "fusionProbLabel", "fusionFailProbLabel", "fusionRarityLabel", "successAvNameLabel" }) Set(s.fusionScreen, label, Label(s.fusionScreen.transform));
@@ -170,19 +189,6 @@ namespace Game.Tests {
 			Set(s.fuse, "gemsRoot", s.gemsRoot = Make<Transform>("Gems", s.fuse.transform));
 			Set(s.fuse, "coinsRoot", s.coinsRoot = Make<Transform>("Coins", s.fuse.transform));
 			Set(s.fuse, "addingShoppingCartPrice", true);
-
-			// The button to the fusion scene, over the main screen.
-			s.main = ScreenPrefab<ScreenCanvas>("MainScreen");
-			var button = Prefab("GoToFusion");
-			button.AddComponent<Animator>();
-			Set(button.AddComponent<SoundEvent>(), "soundEvents", new[] { "sfx_press", "sfx_locked", "sfx_unlock" });
-			s.button = button.AddComponent<GoToFussionScreenButton>();
-			Set(s.button, "mainScreen", s.main);
-			button.SetActive(true);
-
-			Frames(0.2f);
-			ScreenCanvas.AddScreen(s.main);
-			return s;
 		}
 
 		// Through the button, as a player does, then the screen's deploy; from a game being played it pauses.
@@ -196,6 +202,44 @@ namespace Game.Tests {
 			s.button.GetComponent<Button>().onClick.Invoke();
 			Frames(3);
 			return s;
+		}
+
+		// The start's own scene: on its main screen with every hand hidden; fusion, entered by the general UI's
+		// button and left by the back key, gives that screen its fusion, settings and progress buttons back.
+		[Fact]
+		public void HostSceneStartsOnItsMainScreenAndGetsItsButtonsBackAfterFusion() {
+			World.Fresh();
+			Assert.Equal(0, Host.Program.Run(new[] { "1" }));
+			Assert.Contains("host: scene Main started on MainScreen: ", output.ToString());
+			var main = (ScreenCanvas)Get(GameManager.Instance, "mainScreen");
+			Assert.Same(main, ScreenCanvas.GetCurrentScreenCanvasPrefab());
+			Assert.Single(TutorialHandManager.Instance.GetComponentsInChildren<Transform>());
+			Assert.Empty(EngineHost.Errors);
+
+			var s = new Scene();
+			Fusion(s);
+			var back = Make<BackButton>("Back", s.fusionScreen.transform);
+			Make<Button>("Button", back.transform);
+			GameManager.Instance.continueReferences.fusionCameraReference = Make<Transform>("FusionCameraRef", null, 0, -10);
+			GameManager.Instance.continueReferences.cameraReference = Make<Transform>("CameraRef");
+			Set(Make<GenieUIPanel>("GenieUIPanel"), "tipText", Label(null));
+			var buttons = new[] { "fusionBtn", "settingsBtn", "progressBtn" }.Select(b => (GameObject)Get(GeneralUI.Instance, b)).ToArray();
+			buttons[0].AddComponent<Animator>();
+			var toFusion = buttons[0].AddComponent<GoToFussionScreenButton>();
+			Set(toFusion, "mainScreen", main);
+			AvatarSettings.GetSettings("brown").stock = 1;
+			EngineHost.Frame(0.1f);
+
+			toFusion.GetComponent<Button>().onClick.Invoke();
+			Frames(3);
+			Assert.Same(s.fusionScreen, ScreenCanvas.GetCurrentScreenCanvasPrefab());
+			Assert.All(buttons, b => Assert.False(b.activeSelf));
+
+			EngineHost.PressKey(KeyCode.Escape);
+			Frames(3);
+			Assert.Same(main, ScreenCanvas.GetCurrentScreenCanvasPrefab());
+			Assert.All(buttons, b => Assert.True(b.activeSelf));
+			Assert.Empty(EngineHost.Errors);
 		}
 
 		[Fact]

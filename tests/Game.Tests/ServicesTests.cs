@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
+using Facebook.Unity;
 using Fabric.Crashlytics;
 using TaldeDex;
 using TaldeDex.Internal;
@@ -138,6 +140,32 @@ namespace Game.Tests {
 			}
 		}
 
+		// A design value that its field refuses is skipped: a later value applies, the type keeps its own.
+		[Fact]
+		public void ARefusedDesignValueBlocksNoLaterOne() {
+			Start();
+			var autoSuccessFuses = typeof(FusionPlatform).GetField("autoSuccessFuses", BindingFlags.Static | BindingFlags.NonPublic);
+			Assert.Equal(10, autoSuccessFuses.GetValue(null));
+			try {
+				SetLogLevel("LOUD");
+				Services.GetInstance().ApplyRemoteParams("{\"design\":{\"FUSION\":{\"autoSuccessFuses\":3}}}");
+				Assert.Equal(3, autoSuccessFuses.GetValue(null));
+				Assert.Equal(Log.LogLevel.INFO, Log.Level);
+			} finally {
+				SetLogLevel("INFO");
+				Services.GetInstance().ApplyRemoteParams("{\"design\":{\"FUSION\":{\"autoSuccessFuses\":10}}}");
+			}
+		}
+
+		[Fact]
+		public void FacebookAppIsActivatedAtStartAndOnEachResume() {
+			Start(RuntimePlatform.Android);
+			Assert.True(FB.IsInitialized);
+			EngineHost.SendApplicationPause(true);
+			EngineHost.SendApplicationPause(false);
+			Assert.Equal(2, Output().Split("FB activate app").Length - 1);
+		}
+
 		// A remote design document, as the tag manager delivers it.
 		static void SetLogLevel(string level) {
 			Services.GetInstance().ApplyRemoteParams("{\"design\":{\"DEBUG\":{\"currentLevel\":\"" + level + "\"}}}");
@@ -176,7 +204,7 @@ namespace Game.Tests {
 			Assert.Equal(0, Host.Program.Run(new[] { "1" }));
 			string log = Output();
 			Assert.Contains("[Log] Services ready", log);
-			Assert.Contains("host: scene Main started: PlatformServices,", log);
+			Assert.Contains("host: scene Main started on MainScreen: PlatformServices,", log);
 			Assert.Contains("host: 30 frames, 1.0 s; play time 1.0 s;", log);
 			Assert.InRange(Services.GetInstance().GetGameMetrics().GetPlayTime().TotalSeconds, 0.9, 1.1);
 

@@ -127,6 +127,40 @@ namespace Game.Tests {
 			Assert.Empty(EngineHost.Errors);
 		}
 
+		static void BuyGemPack() {
+			StoreDummy.paid = true;
+			try {
+				Services.GetInstance().GetStore().StartPurchase("towerpower.inapp.gems1");
+			} finally {
+				StoreDummy.paid = false;
+			}
+		}
+
+		// The game restarts on an adopted cloud save: the running store holds it, and what follows is kept.
+		[Fact]
+		public void AdoptedCloudSaveBecomesTheRunningGamesData() {
+			World.Fresh();
+			var storage = Start();
+			BuyGemPack();
+			EngineHost.Frame(30f);
+			storage.SaveToCloud();
+			string data = LastCloudSave();
+
+			string prefs = World.Fresh();
+			storage = Start();
+			EngineHost.Frame(10f);
+			SendCloudState(30000, data);
+			EngineHost.Frame(1f);
+
+			Assert.True(storage.restartingCloudSave);
+			Assert.Equal(100, Services.GetInstance().GetStore().GetVCCount("gems"));
+			BuyGemPack();
+			EngineHost.SendApplicationQuit();
+			Restart(prefs);
+			Assert.Equal(200, Services.GetInstance().GetStore().GetVCCount("gems"));
+			Assert.Equal(TimeSpan.FromSeconds(31), Metrics().GetPlayTime());
+		}
+
 		[Fact]
 		public void CloudSaveIsRefusedWhenNotNewerOrTamperedAndSkippedWhenDisabled() {
 			World.Fresh();

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace TaldeDex.Internal {
 	/// <summary>
@@ -33,18 +34,27 @@ namespace TaldeDex.Internal {
 
 		public void SendProductActivation(string json) { ((Store)Services.GetInstance().GetStore()).ActivateProduct(new MessageProductActivation(json)); }
 
-		// A cloud memento newer by play time is adopted at once.
+		// A cloud memento newer by play time is adopted at once, and the game restarts on it: the services
+		// are built again over the adopted data and the scene loads again, so every holder loads it.
 		public void SendGameStateLoaded(string json) {
 			var msg = new MessageGameStateLoad(json);
-			if (Storage().LoadFromCloud(msg.playtime, msg.data)) Storage().ConflictResolveRemote();
+			if (!Storage().LoadFromCloud(msg.playtime, msg.data)) return;
+			Storage().ConflictResolveRemote();
+			Storage().restartingCloudSave = true;
+			Storage().SaveAll();
+			Services.Restart();
+			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 		}
 
 		public void SendGameStateSaved(string msg) { Storage().GameCenterSaveComplete(); }
 
 		public void SendGameStateNotFound(string msg) { Storage().CloudDataNotFound(); }
 
+		// Analytics hears of every pause and resume; a resume activates the Facebook app again.
 		void OnApplicationPause(bool paused) {
+			Services.GetInstance().GetAnalytics().AppPause(paused);
 			if (paused) Storage().SaveToCloud();
+			else ((IFacebookInternal)Services.GetInstance().GetFacebook()).ActivateApp();
 		}
 
 		void OnApplicationQuit() { Storage().SaveToCloud(); }
