@@ -5,9 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// One entry of the avatar catalogue (Resources/avatars) with the player's state of that avatar;
-/// the states of all avatars are saved together as one memento.
+/// the states of all avatars are saved together as one memento. An asset, so that every avatar
+/// cloned from its prefab shares it.
 /// </summary>
-public class AvatarSettings {
+public class AvatarSettings : ScriptableObject {
 	private const string CATALOGUE = "avatars";
 	private const string SAVE_KEY = "AvatarSettings";
 	private const int SAVE_VERSION = 1;

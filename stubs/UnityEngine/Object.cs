@@ -23,8 +23,8 @@ namespace UnityEngine {
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-		// Clones the whole hierarchy of a GameObject (or of a component's GameObject) with its components' fields;
-		// references into the hierarchy point at the clones. Other objects (assets) are copied member by member.
+		// Clones the whole hierarchy of a GameObject (or of a component's GameObject) with its components' serialized
+		// fields; references into the hierarchy point at the clones. Other objects (assets) are copied member by member.
 		public static Object Instantiate(Object original) {
 			var comp = original as Component;
 			var src = original as GameObject ?? comp?.gameObject;
@@ -61,14 +61,34 @@ namespace UnityEngine {
 			return go;
 		}
 
-		// Every instance field but the engine's own bookkeeping (Object, Component); delegates keep the clone's own value.
+		// The fields Unity serializes; the others keep the clone's own initialiser. The stand-in's own classes (Animator,
+		// UnityEvent, ...) stand for the engine's native data: every field of theirs is copied but the engine's own
+		// bookkeeping (Object, Component). Delegates keep the clone's own value.
 		static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map) {
 			for (var t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType) {
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (t.Assembly != typeof(Object).Assembly && !Serialized(f)) continue;
 					var v = f.GetValue(src);
 					if (!(v is Delegate)) f.SetValue(dst, CopyValue(v, map));
 				}
 			}
+		}
+
+		// Public or [SerializeField], not [NonSerialized] or readonly, of a type Unity serializes.
+		static bool Serialized(FieldInfo f) {
+			if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) return false;
+			var t = f.FieldType;
+			if (t.IsArray && t.GetArrayRank() == 1) t = t.GetElementType();
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			return SerializedType(t);
+		}
+
+		// Primitives, enums, strings, engine objects and types, and the project's [Serializable] classes and structs but
+		// collections and delegates.
+		static bool SerializedType(Type t) {
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly) return true;
+			return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly
+				&& !typeof(IEnumerable).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map) {
@@ -95,9 +115,11 @@ namespace UnityEngine {
 				foreach (DictionaryEntry e in dict) n[e.Key] = CopyValue(e.Value, map);
 				return n;
 			}
-			// Plain serializable data (and the stand-in's own, e.g. UnityEvent) is copied; anything else (services) is shared.
+			// Plain serializable data (and the stand-in's own, e.g. UnityEvent) is copied onto a new one made as its
+			// constructor makes it; anything else a stand-in's field holds (services) is shared.
 			if (v is Array || (!t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(Object).Assembly)) return v;
-			var o = RuntimeHelpers.GetUninitializedObject(t);
+			var o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			map[v] = o;
 			CopyFields(v, o, t, map);
 			return o;

@@ -498,5 +498,17 @@ namespace Game.Tests {
 			Assert.False(state.OnEnter().MoveNext());
 			Assert.False(state.OnExit().MoveNext());
 		}
+
+		[Fact]
+		public void AvatarsClonedFromOnePrefabFallEachThroughItsOwnState() {
+			Basics();
+			var one = Pool.Instantiate(AvatarPrefab("white").gameObject).GetComponent<Avatar>();
+			var other = Pool.Instantiate(AvatarPrefab("white").gameObject).GetComponent<Avatar>();
+			AvatarState State(Avatar avatar) => (AvatarState)Get(avatar, "state");
+			((Animator)Get(State(one), "animator")).SetTrigger(Animator.StringToHash("FuseFail"));
+			Assert.Equal((one, other), (State(one).avatar, State(other).avatar));
+			Assert.Equal((true, false), (one.animator.GetBool("FuseFail"), other.animator.GetBool("FuseFail")));
+			Assert.Empty(EngineHost.Errors);
+		}
 	}
 }
