@@ -28,8 +28,9 @@ public class DialogScreen : SimpleScreenCanvas {
 	}
 
 	void SetButton(Button button, string label, bool show, ExitState answer) {
-		button.gameObject.SetActive(show);
+		// The label is looked up while the button is still active: the lookup skips inactive objects.
 		button.GetComponentInChildren<Text>().text = label;
+		button.gameObject.SetActive(show);
 		button.onClick.AddListener(() => Answer(answer));
 	}
 

@@ -100,7 +100,7 @@ public class GameOverScreen : SimpleScreenCanvas {
             // string work.
             if (d != lastUnlockDistance) {
                 lastUnlockDistance = d;
-                nextUnlockText.text = string.Format("{0}", (unlockAlt - GameManager.Instance.tower.Height).ToString("0"));
+                nextUnlockText.text = string.Format("{0}", d);
             }
         } else {
             nextUnlock.SetActive(false);

@@ -408,5 +408,26 @@ namespace Game.Tests {
 				Console.SetOut(console);
 			}
 		}
+
+		[Fact]
+		public void DialogWithItsNegativeButtonHiddenLabelsAndAnswersThePositiveOne() {
+			var s = MakeScene();
+			var prefab = ScreenPrefab<DialogScreen>("Dialog");
+			Set(prefab, "text", Label(prefab.gameObject, "Text"));
+			foreach (var button in new[] { "positiveBtn", "negativeBtn" }) {
+				Set(prefab, button, Child(prefab.gameObject, button).AddComponent<Button>());
+				Label(((Button)Get(prefab, button)).gameObject, "Label");
+			}
+			Set(s.widgets, "dialogScreenPrefab", prefab);
+			var answers = new List<DialogScreen.ExitState>();
+			s.widgets.MakeDialog("Sure?", answers.Add, "OK_BTN", "CANCEL_BTN", true, false);
+			var dialog = UnityEngine.Object.FindObjectOfType<DialogScreen>();
+			var positive = (Button)Get(dialog, "positiveBtn");
+			Assert.Equal(("OK", false), (positive.GetComponentInChildren<Text>().text, ((Button)Get(dialog, "negativeBtn")).gameObject.activeSelf));
+			positive.onClick.Invoke();
+			Assert.Equal(new[] { DialogScreen.ExitState.Positive }, answers);
+			Assert.Null(ScreenCanvas.GetCurrentScreenCanvasPrefab());
+			Assert.Empty(EngineHost.Errors);
+		}
 	}
 }

@@ -241,6 +241,23 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void GameOverUnlockDistanceStopsAtZeroOncePassed() {
+			World.Fresh();
+			var tower = MakeGame(new BuildState(), 0, height: 27).tower;
+			AvatarSettings.GetSettings("grey").unlocked = true;
+			var next = Child<Text>("NextUnlock");
+			Child<GameOverScreen>("GameOver", null, ("towerHeight", Child<Text>("Height")), ("nextUnlockText", next),
+				("nextUnlock", new GameObject()), ("nextUnlockImage", Child<Image>("Gem")), ("unlockGemSprites", new Sprite[5]));
+			EngineHost.Frame(0.1f);
+			// The next unlock is the spotted avatar at 30; the tower stands at 27, then 31.
+			Assert.Equal("3", next.text);
+			for (int i = 0; i < 4; i++) tower.AddSection(quiet: true);
+			EngineHost.Frame(0.1f);
+			Assert.Equal("0", next.text);
+			Assert.Empty(EngineHost.Errors);
+		}
+
+		[Fact]
 		public void HeightVasePaysCoinsThenGemsOnce() {
 			World.Fresh();
 			MakeGame(new GenieState(), 4);

@@ -26,7 +26,7 @@ namespace TaldeDex.Internal {
 		}
 
 		/// <summary>
-		/// For example, 16 frames over 0.27 s gives 60 fps. The next window starts from zero time as
+		/// For example, 16 frames over 0.27 s gives 59 fps. The next window starts from zero time as
 		/// it starts from zero frames.
 		/// </summary>
 		private void Update() {
