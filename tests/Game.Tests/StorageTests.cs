@@ -108,17 +108,23 @@ namespace Game.Tests {
 			Assert.False(local.HasKey("fourth"));
 		}
 
-		[Fact]
-		public void CloudSaveComesBackWhenNewerAndValid() {
+		// Saves a sample to the cloud after 30 s of play, then changes it locally; t is the play time saved.
+		static string SaveSampleToCloudThenChangeIt(out PersistentStorageGameServices storage, out long t) {
 			World.Fresh();
-			var storage = Start();
+			storage = Start();
 			EngineHost.Frame(30f);
-			long t = (long)Metrics().GetPlayTime().TotalMilliseconds;
+			t = (long)Metrics().GetPlayTime().TotalMilliseconds;
 			var saved = Sample();
 			storage.Register("save", saved, 3);
 			Assert.Equal(1, CloudSavesDuring(storage.SaveToCloud));
 			string data = LastCloudSave();
 			saved.name = "changed";
+			return data;
+		}
+
+		[Fact]
+		public void CloudSaveComesBackWhenNewerAndValid() {
+			string data = SaveSampleToCloudThenChangeIt(out var storage, out long t);
 
 			SendCloudState(t + 60000, data);
 
@@ -163,15 +169,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void CloudSaveIsRefusedWhenNotNewerOrTamperedAndSkippedWhenDisabled() {
-			World.Fresh();
-			var storage = Start();
-			EngineHost.Frame(30f);
-			long t = (long)Metrics().GetPlayTime().TotalMilliseconds;
-			var saved = Sample();
-			storage.Register("save", saved, 3);
-			Assert.Equal(1, CloudSavesDuring(storage.SaveToCloud));
-			string data = LastCloudSave();
-			saved.name = "changed";
+			string data = SaveSampleToCloudThenChangeIt(out var storage, out long t);
 
 			SendCloudState(t, data);
 			Assert.Equal("changed", storage.Load<Saved>("save").name);
