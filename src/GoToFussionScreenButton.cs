@@ -54,6 +54,7 @@ public class GoToFussionScreenButton : MonoBehaviour, IPointerDownHandler {
     const string SAVE_KEY = "TOFUSIONBTN";
 
     static Memento _memento = null;
+    static IPersistentStorage loadedFrom;
 
     Animator btnAnimator;
 
@@ -199,7 +200,8 @@ public class GoToFussionScreenButton : MonoBehaviour, IPointerDownHandler {
 
     static Memento memento {
         get {
-            if (_memento == null) {
+            // Loaded again when the services were built anew, as after an adopted cloud save.
+            if (_memento == null || loadedFrom != Services.GetInstance().GetPersistentStorage()) {
                 LoadMementoFromStorage();
             }
             return _memento;
@@ -216,11 +218,13 @@ public class GoToFussionScreenButton : MonoBehaviour, IPointerDownHandler {
             _memento = new Memento();
             storage.Register(SAVE_KEY, _memento, SAVE_VERSION);
         }
+        loadedFrom = storage;
     }
 
     public static void ResetMemento() {
         _memento = new Memento();
         IPersistentStorage storage = Services.GetInstance().GetPersistentStorage();
         storage.Register(SAVE_KEY, _memento, SAVE_VERSION);
+        loadedFrom = storage;
     }
 }

@@ -142,12 +142,14 @@ namespace Game.Tests {
 			}
 		}
 
-		// The game restarts on an adopted cloud save: the running store holds it, and what follows is kept.
+		// The game restarts on an adopted cloud save: the running store and the fusion button's memento
+		// hold it, and what follows is kept.
 		[Fact]
 		public void AdoptedCloudSaveBecomesTheRunningGamesData() {
 			World.Fresh();
 			var storage = Start();
 			BuyGemPack();
+			Assert.True(GoToFussionScreenButton.freeFuse);
 			EngineHost.Frame(30f);
 			storage.SaveToCloud();
 			string data = LastCloudSave();
@@ -155,15 +157,19 @@ namespace Game.Tests {
 			string prefs = World.Fresh();
 			storage = Start();
 			EngineHost.Frame(10f);
+			GoToFussionScreenButton.freeFuse = false;
 			SendCloudState(30000, data);
 			EngineHost.Frame(1f);
 
 			Assert.True(storage.restartingCloudSave);
 			Assert.Equal(100, Services.GetInstance().GetStore().GetVCCount("gems"));
+			Assert.True(GoToFussionScreenButton.freeFuse);
 			BuyGemPack();
+			GoToFussionScreenButton.freeFuse = false;
 			EngineHost.SendApplicationQuit();
 			Restart(prefs);
 			Assert.Equal(200, Services.GetInstance().GetStore().GetVCCount("gems"));
+			Assert.False(GoToFussionScreenButton.freeFuse);
 			Assert.Equal(TimeSpan.FromSeconds(31), Metrics().GetPlayTime());
 		}
 
