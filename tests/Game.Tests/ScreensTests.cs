@@ -151,7 +151,7 @@ namespace Game.Tests {
 				Assert.Null(ScreenCanvas.GetCurrentScreenCanvasPrefab());
 
 				// The billing's listing, as it comes at start.
-				UnityEngine.Object.FindObjectOfType<PlatformServices>().SendMessage("SendProductListing", "{\"sku\": \"towerpower.inapp.gems1\", \"displayPrice\": \"0,99 €\", \"price\": 0.99, \"currency\": \"EUR\"}");
+				UnityEngine.Object.FindObjectOfType<PlatformServices>().SendMessage("SendProductListing", "{\"sku\": \"" + StoreParams.GetSKU("gemsPack1") + "\", \"displayPrice\": \"0,99 €\", \"price\": 0.99, \"currency\": \"EUR\"}");
 				StoreScreen.GoToStoreScreen(0, 80, answers.Add);
 				Assert.Same(s.store, ScreenCanvas.GetCurrentScreenCanvasPrefab());
 				Assert.Equal(new[] { "gems", "open" }, events);
@@ -174,7 +174,7 @@ namespace Game.Tests {
 				Assert.Equal((2000, 60), (Store().GetVCCount("coins"), Store().GetVCCount("gems")));
 				Assert.Equal(new[] { true, true, true }, answers);
 
-				Assert.Equal("towerpower.inapp.gems1", StoreParams.GetSKU("gemsPack1"));
+				Assert.NotNull(Store().GetProductListing(StoreParams.GetSKU("gemsPack1")));
 				Assert.Throws<Exception>(() => StoreParams.GetSKU("gemsPack9"));
 				Assert.Empty(EngineHost.Errors);
 			} finally {

@@ -136,7 +136,7 @@ namespace Game.Tests {
 		static void BuyGemPack() {
 			StoreDummy.paid = true;
 			try {
-				Services.GetInstance().GetStore().StartPurchase("towerpower.inapp.gems1");
+				Services.GetInstance().GetStore().StartPurchase(StoreParams.GetSKU("gemsPack1"));
 			} finally {
 				StoreDummy.paid = false;
 			}

@@ -79,7 +79,7 @@ namespace Game.Tests {
 					{ "sku", pack["sku"] }, { "price", pack["price"] }, { "displayPrice", "$" + pack["price"] }, { "currency", "USD" } }));
 			}
 
-			Assert.Contains("towerpower.inapp.gems5", skus);
+			Assert.Contains(StoreParams.GetSKU("gemsPack5"), skus);
 			Assert.Contains("ingame.coins1", skus);
 			Assert.Contains("boost.fusion_legendary", skus);
 			Assert.Contains("reward.jar3", skus);
@@ -95,7 +95,8 @@ namespace Game.Tests {
 				Assert.False(string.IsNullOrEmpty(listing.currency), sku);
 			}
 			Assert.Equal(("gems", 10.0), (store.GetProductListing("ingame.coins1").currency, Price(store, "ingame.coins1")));
-			Assert.Equal(("USD", 0.99, 100), (store.GetProductListing("towerpower.inapp.gems1").currency, Price(store, "towerpower.inapp.gems1"), store.GetProductListing("towerpower.inapp.gems1").gainCount));
+			string gemsPack1 = StoreParams.GetSKU("gemsPack1");
+			Assert.Equal(("USD", 0.99, 100), (store.GetProductListing(gemsPack1).currency, Price(store, gemsPack1), store.GetProductListing(gemsPack1).gainCount));
 			Assert.Empty(EngineHost.Errors);
 		}
 
@@ -197,20 +198,21 @@ namespace Game.Tests {
 			var failed = new List<string>();
 			store.OnPurchaseCompleted += done.Add;
 			store.OnPurchaseFailed += failed.Add;
+			string sku = StoreParams.GetSKU("gemsPack1");
 
-			store.StartPurchase("towerpower.inapp.gems1");
+			store.StartPurchase(sku);
 			Assert.Equal(0, store.GetVCCount("gems"));
-			Assert.Equal(new[] { "towerpower.inapp.gems1" }, failed);
+			Assert.Equal(new[] { sku }, failed);
 			Assert.Equal("non_spender", Services.GetInstance().GetGameMetrics().GetSpenderProfile());
 
 			StoreDummy.paid = true;
 			try {
-				store.StartPurchase("towerpower.inapp.gems1");
+				store.StartPurchase(sku);
 			} finally {
 				StoreDummy.paid = false;
 			}
 			Assert.Equal(100, store.GetVCCount("gems"));
-			Assert.Equal(new[] { "towerpower.inapp.gems1" }, done);
+			Assert.Equal(new[] { sku }, done);
 			Assert.Equal("spender", Services.GetInstance().GetGameMetrics().GetSpenderProfile());
 			Assert.Empty(EngineHost.Errors);
 		}
