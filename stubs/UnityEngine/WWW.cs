@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-	public class WWW : CustomYieldInstruction {
+	public class WWW : CustomYieldInstruction, IDisposable {
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
 
@@ -42,5 +42,8 @@ namespace UnityEngine {
 		}
 
 		public void LoadImageIntoTexture(Texture2D tex) => tex.ReadSize(bytes);
+
+		// The response is released once read; nothing else is held.
+		public void Dispose() { }
 	}
 }

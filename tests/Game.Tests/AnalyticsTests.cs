@@ -393,7 +393,7 @@ namespace Game.Tests {
 				Services.GetInstance().ApplyRemoteParams("{"
 					+ "\"analytics\":{\"sample_rate\":25,\"fentara\":{\"url_analytics\":\"" + endpoint.Url + "remote\"}},"
 					+ "\"facebook\":{\"read_permissions\":\"public_profile,user_friends\",\"publish_permissions\":\"publish_pages\"},"
-					+ "\"products\":{\"ingame.coins1\":{\"pay_count\":7},\"no.such.sku\":{\"pay_count\":1}},"
+					+ "\"products\":{\"ingame.coins1\":{\"pay_count\":7},\"no.such.sku\":{\"pay_count\":1},\"" + StoreParams.GetSKU("gemsPack1") + "\":{\"price\":2}},"
 					+ "\"batch\":{\"gems\":{\"minutes_to_fill\":0,\"batch_fill_count\":40}},"
 					+ "\"design\":{\"FUSION\":{\"autoSuccessFuses\":2}},"
 					+ "\"nobody\":{\"takes\":1}}");
@@ -404,6 +404,7 @@ namespace Game.Tests {
 				store.StartPurchase("ingame.coins1");
 				Assert.Equal(7, store.GetProductListing("ingame.coins1").price);
 				Assert.Equal((33, 1000), (store.GetVCCount("gems"), store.GetVCCount("coins")));
+				Assert.Equal(2, store.GetProductListing(StoreParams.GetSKU("gemsPack1")).referencePrice);
 				var facebook = Services.GetInstance().GetFacebook();
 				Assert.Equal("public_profile,user_friends", facebook.GetType().GetField("readPermissions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(facebook));
 				FBTestHooks.LogIn("me", "public_profile", "user_friends", "publish_actions");
@@ -478,6 +479,21 @@ namespace Game.Tests {
 			Assert.Equal(sent, Crashlytics.Lines.Count(l => l == "Submited score to Facebook."));
 			facebook.SubmitScore(650);
 			Assert.Equal(sent + 1, Crashlytics.Lines.Count(l => l == "Submited score to Facebook."));
+
+			// A permissions reply that fails empty leaves no permissions, and the game still hears of the login.
+			int updates = 0;
+			ps.OnFacebookAccountUpdate += () => updates++;
+			FBTestHooks.SetGraphAnswer("/me/permissions", "");
+			facebook.Login();
+			Frames(1.5f);
+			Assert.Equal(1, updates);
+			Assert.False(facebook.IsLoggedIn());
+
+			// A user data reply that is not JSON logs out, and the game hears of it.
+			FBTestHooks.SetGraphAnswer("/me", "Service Unavailable");
+			facebook.Login();
+			Frames(1.5f);
+			Assert.Equal((2, ""), (updates, facebook.GetUserId()));
 			Assert.Empty(EngineHost.Errors);
 		}
 

@@ -142,8 +142,8 @@ namespace Game.Tests {
 			}
 		}
 
-		// The game restarts on an adopted cloud save: the running store and the fusion button's memento
-		// hold it, and what follows is kept.
+		// The game restarts on an adopted cloud save: the running store, the fusion button's memento and
+		// the local metadata hold it, and what follows is kept.
 		[Fact]
 		public void AdoptedCloudSaveBecomesTheRunningGamesData() {
 			World.Fresh();
@@ -151,6 +151,7 @@ namespace Game.Tests {
 			BuyGemPack();
 			Assert.True(GoToFussionScreenButton.freeFuse);
 			EngineHost.Frame(30f);
+			storage.SetMetadata("playerid", "p1");
 			storage.SaveToCloud();
 			string data = LastCloudSave();
 
@@ -162,6 +163,7 @@ namespace Game.Tests {
 			EngineHost.Frame(1f);
 
 			Assert.True(storage.restartingCloudSave);
+			Assert.Equal("p1", ((PersistentStorageGameServices)Services.GetInstance().GetPersistentStorage()).LocalMetadata["playerid"]);
 			Assert.Equal(100, Services.GetInstance().GetStore().GetVCCount("gems"));
 			Assert.True(GoToFussionScreenButton.freeFuse);
 			BuyGemPack();
@@ -190,6 +192,30 @@ namespace Game.Tests {
 			Assert.Equal(0, CloudSavesDuring(storage.SaveToCloud));
 			Assert.False(new GameSettings().GetBool("_CLOUDSAVE", true));
 			Assert.Empty(EngineHost.Errors);
+		}
+
+		// A cloud save binds only the types that the game's saves hold: the avatars' states come back, a
+		// save that also holds another type is refused.
+		[Fact]
+		public void CloudSaveHoldingATypeNoSaveHoldsIsRefused() {
+			World.Fresh();
+			var storage = Start();
+			EngineHost.Frame(30f);
+			var avatars = new AvatarSettings.Memento();
+			avatars.avatars.Add(new AvatarSettings.State { id = "white", stock = 2 });
+			storage.Register("avatars", avatars, 1);
+			storage.SaveToCloud();
+			string data = LastCloudSave();
+			storage.Register("version", new Version(1, 2), 1);
+			storage.SaveToCloud();
+			string other = LastCloudSave();
+
+			World.Fresh();
+			storage = Start();
+			Assert.Throws<System.Runtime.Serialization.SerializationException>(() => storage.LoadFromCloud(60000, other));
+			Assert.True(storage.LoadFromCloud(60000, data));
+			storage.ConflictResolveRemote();
+			Assert.Equal(2, storage.Load<AvatarSettings.Memento>("avatars").avatars.Single(a => a.id == "white").stock);
 		}
 
 		[Fact]

@@ -326,8 +326,10 @@ namespace TaldeDex.Internal {
                     // Removes only the count that was sent. Messages queued while the request was
                     // in flight stay for the next batch.
                     q.RemoveRange(0, regsCount);
+                    conn.Dispose();
                 } else {
                     Log.d("AnalyticsFentara: error sending messages. " + conn.error);
+                    conn.Dispose();
                     yield break;
                 }
             }

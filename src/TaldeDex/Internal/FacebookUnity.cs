@@ -325,16 +325,17 @@ namespace TaldeDex.Internal {
             string email;
             // The email is forwarded before the error check, so it is sent even when the response
             // also carries an error.
-            if (Utilities.TryGetValue(resultDict, "email", out email)) {
+            if (resultDict != null && Utilities.TryGetValue(resultDict, "email", out email)) {
                 if (email != null) {
                     platformServices.SendMessage("SendSetUserEmail", email);
                 }
             }
 
             // Permissions are fetched only after user data succeeds. That step ends with
-            // InformAccountUpdate, so the game hears of a login only once both are known.
-            if (resultDict.ContainsKey("error")) {
-                Log.d("Facebook error: {0}", resultDict["error"]);
+            // InformAccountUpdate, so the game hears of a login only once both are known. A reply
+            // that is not a JSON object is an error too.
+            if (resultDict == null || resultDict.ContainsKey("error")) {
+                Log.d("Facebook error: {0}", resultDict == null ? userData : resultDict["error"]);
                 Logout();
             }
             else {
@@ -351,7 +352,7 @@ namespace TaldeDex.Internal {
             // The list is replaced, not appended to, so revoked permissions disappear. Only
             // entries with status "granted" are kept.
             permissions = new List<string>();
-            if (resultDict.ContainsKey("data")) {
+            if (resultDict != null && resultDict.ContainsKey("data")) {
 
                 foreach (var item in (List<object>)resultDict["data"]) {
                     var dict = item as Dictionary<string, object>;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Security.Cryptography;
+using System.Runtime.Serialization;
 using ICSharpCode.SharpZipLib.GZip;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -60,6 +61,47 @@ namespace TaldeDex.Internal
 		{
 			public int version;
 			public object memento;
+		}
+
+		// Binds only the types a save holds: those of this storage's assembly and of the registered
+		// objects, and the runtime's values and collections that they use (a dictionary saves its
+		// keys' comparer as a GenericEqualityComparer)
+		private class SaveBinder : SerializationBinder
+		{
+			private static readonly Type[] RUNTIME_TYPES = { typeof(object), typeof(string), typeof(System.Collections.Generic.List<>),
+				typeof(System.Collections.Generic.KeyValuePair<,>), System.Collections.Generic.EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition() };
+			private System.Collections.Generic.HashSet<Type> registered = new System.Collections.Generic.HashSet<Type>();
+
+			public SaveBinder(System.Collections.Generic.IEnumerable<MementoRef> refs)
+			{
+				foreach (MementoRef it in refs)
+				{
+					if (it.obj != null) registered.Add(it.obj.GetType());
+				}
+			}
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !Allowed(type))
+					throw new SerializationException("Type not allowed in a cloud save: " + typeName);
+				return type;
+			}
+
+			private bool Allowed(Type type)
+			{
+				if (type.IsPrimitive || registered.Contains(type))
+					return true;
+				if (type.IsGenericType)
+				{
+					foreach (Type arg in type.GetGenericArguments())
+					{
+						if (!Allowed(arg)) return false;
+					}
+					type = type.GetGenericTypeDefinition();
+				}
+				return type.Assembly == typeof(SaveBinder).Assembly || Array.IndexOf(RUNTIME_TYPES, type) >= 0;
+			}
 		}
 
 		private Memento memento = new Memento();
@@ -254,32 +296,41 @@ namespace TaldeDex.Internal
 			BoxedMemento boxed = new BoxedMemento();
 			boxed.version = SAVE_VERSION;
 			boxed.memento = memento;
-			using (HMACSHA256 hmac = new HMACSHA256(Encoding.ASCII.GetBytes(KEY)))
-			using (MemoryStream s = new MemoryStream()) 
-			using (ToBase64Transform b64 = new ToBase64Transform())
-			using (CryptoStream cs = new CryptoStream(s, b64, CryptoStreamMode.Write))
-			using (GZipOutputStream stream = new GZipOutputStream(cs))
+			try
 			{
-				StringBuilder builder = new StringBuilder();
-				// Serialize
-				BinaryFormatter bf = new BinaryFormatter();
-				bf.Serialize(stream, boxed);
-                stream.Close();
+				using (HMACSHA256 hmac = new HMACSHA256(Encoding.ASCII.GetBytes(KEY)))
+				using (MemoryStream s = new MemoryStream()) 
+				using (ToBase64Transform b64 = new ToBase64Transform())
+				using (CryptoStream cs = new CryptoStream(s, b64, CryptoStreamMode.Write))
+				using (GZipOutputStream stream = new GZipOutputStream(cs))
+				{
+					StringBuilder builder = new StringBuilder();
+					// Serialize
+					BinaryFormatter bf = new BinaryFormatter();
+					bf.Serialize(stream, boxed);
+                    stream.Close();
 
-                byte[] dataB = s.ToArray();
-                builder.Append(Convert.ToBase64String(hmac.ComputeHash(dataB)));
-                builder.Append(':');
-                builder.Append(Encoding.ASCII.GetString(dataB));
+                    byte[] dataB = s.ToArray();
+                    builder.Append(Convert.ToBase64String(hmac.ComputeHash(dataB)));
+                    builder.Append(':');
+                    builder.Append(Encoding.ASCII.GetString(dataB));
 
-                Log.d("Saving game state to cloud.");
-                gameServices.SaveGameState(metrics.GetPlayTime(), builder.ToString());
+                    Log.d("Saving game state to cloud.");
+                    gameServices.SaveGameState(metrics.GetPlayTime(), builder.ToString());
 
-                // Update our metadata locally
-                SaveLocalMetadata();
+                    // Update our metadata locally
+                    SaveLocalMetadata();
 
-				// Save to disk
-                localStorage.SaveAll();
+					// Save to disk
+                    localStorage.SaveAll();
 
+				}
+			}
+			// A save that throws is not in flight, so later requests are not ignored
+			catch (Exception)
+			{
+				savingToCloud = false;
+				throw;
 			}
 		}
 
@@ -364,12 +415,14 @@ namespace TaldeDex.Internal
             using (GZipInputStream stream = new GZipInputStream(cs))
 			{
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SaveBinder(mementos.Values);
 			    BoxedMemento boxed = (BoxedMemento) bf.Deserialize(stream);
 
                 // Not a version we support
                 if (boxed.version != SAVE_VERSION)
                 {
                     Log.w("Cloud memento version {0} unsupported.", boxed.version);
+                    loaded = true;
                     return false;
                 }
 
@@ -418,6 +471,7 @@ namespace TaldeDex.Internal
 			// Clear mementos, we want the remote versions
 			memento = pendingMemento;
             localStorage.DeleteAll();
+            localStorage.Register(KEY_METADATA, memento.metadata, VERSION_METADATA);
 
 			// Update all mementos to use remote memento values
 			UpdateMementosWithCloudMemento();

@@ -155,7 +155,7 @@ namespace TaldeDex.Internal
 				T obj = (T)ser.Deserialize(reader);
 
 				// Always register copy
-				Register<T>(key, obj, save_version, localOnly);
+				Register<T>(key, obj, GetKeyVersion(key), localOnly);
 
 				return obj;
 			}

@@ -31,7 +31,7 @@ namespace TaldeDex.Internal
 			switch(path[idx])
 			{
 				case "price":
-					referencePrice = (double) value;
+					referencePrice = System.Convert.ToDouble(value);
 					break;
 				case "feature":
 					feature = (string) value;

@@ -33,7 +33,7 @@ namespace TaldeDex.Internal
 			switch(path[idx])
 			{
 				case "price":
-					referencePrice = (double) value;
+					referencePrice = System.Convert.ToDouble(value);
 					break;
 				case "gem_type":
 					gemType = (string) value;

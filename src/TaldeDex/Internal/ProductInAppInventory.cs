@@ -32,7 +32,7 @@ namespace TaldeDex.Internal
 			switch(path[idx])
 			{
 				case "price":
-					referencePrice = (double) value;
+					referencePrice = System.Convert.ToDouble(value);
 					break;
 				case "packs":
 					packs = (int) (long) value;

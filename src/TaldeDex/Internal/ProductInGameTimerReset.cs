@@ -83,8 +83,7 @@ namespace TaldeDex.Internal
         {
             memento.CheckTimerInit(timer);
             memento.CheckGemInit(payGemType);
-            // Cached reference; a later remote change to timer is not reflected here, while
-            // Activate looks the timer up by the current name.
+            // Cached reference; Activate looks the timer up again by its current name.
             timerRef = memento.timers[timer];
         }
 
@@ -95,7 +94,8 @@ namespace TaldeDex.Internal
 
         public void Activate(Store.Memento memento, bool active, Analytics analytics)
         {
-            memento.timers[timer].Reset();
+            timerRef = memento.timers[timer];
+            timerRef.Reset();
             // Each reset raises the timer's factor, making the next reset dearer.
             timerRef.priceFactor += priceIncrementFactor;
         }
