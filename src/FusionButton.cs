@@ -84,13 +84,13 @@ public class FusionButton : MonoBehaviour {
 
         if (currency == "coins") {
             // The old tag is always released first, so a zero cost also clears a stale tag.
-            if (coinsPriceTag != null) { Pool.Destroy(coinsPriceTag); }
+            if (coinsPriceTag != null) { Pool.Destroy(coinsPriceTag); coinsPriceTag = null; }
             if (count <= 0) { return; }
 
             priceTag = coinsPriceTag = Singleton<UIWidgetMaker>.Instance.MakeFloatingPriceTagBlackCoins(null);
             root = coinsRoot;
         } else {
-            if (gemsPriceTag != null) { Pool.Destroy(gemsPriceTag); }
+            if (gemsPriceTag != null) { Pool.Destroy(gemsPriceTag); gemsPriceTag = null; }
             if (count <= 0) { return; }
 
             priceTag = gemsPriceTag = Singleton<UIWidgetMaker>.Instance.MakeFloatingPriceTagGems(null);

@@ -244,7 +244,8 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 	public void Fuse() {
 		// Recalculated here so the check and the roll use the current slots, not stale values.
 		CalculateSuccessProbAndRarity();
-		if (!FusionAvailable()) {
+		// A press while the last one's checkout or store is pending starts nothing more.
+		if (!FusionAvailable() || transaction.transactionInProgress) {
 			return;
 		}
 

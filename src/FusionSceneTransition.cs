@@ -56,6 +56,8 @@ public class FusionSceneTransition : Singleton<FusionSceneTransition> {
 
     public void Out() {
         StopAllCoroutines();
+        // A fade of the way in that this stops would leave the overlay dark.
+        CameraController.Instance.SetOverlayColor(new Color(0, 0, 0, 0));
         StartCoroutine(InternalOut());
     }
 

@@ -318,12 +318,11 @@ public class RewardVase : Vase {
 		while ( ScreenCanvas.InTransition() ) {
 			yield return null;
 		}
+		// Records whether the jar was opened from the highlighted view, before HighlightOff clears it.
+		bool locked = highlight;
 		if ( highlight ) {
 			HighlightOff();
 		}
-		// Records whether the jar was opened from the highlighted view. HighlightOff above has
-		// already cleared highlight, so this reads false after it.
-		bool locked = highlight;
 		bool inMainMenu = GameManager.Instance.gameState is ContinueState;
 		// A highlighted open already removed its screen in HighlightOff, and this adds the
 		// highlight screen back for the opening sequence.
@@ -484,7 +483,7 @@ public class RewardVase : Vase {
 		// rewardSlots is indexed by the avatar's loop index from GiveReward. The slots prefab
 		// therefore needs at least rewardAvatarAmount children. The slots were shuffled in Init,
 		// so each opening places clouds in a random order.
-		cloud.Generate( rewardSlots[accumulatedAvatars], rareColor, genie.transform.parent );
+		cloud.Generate( rewardSlots[accumulatedAvatars], color, genie.transform.parent );
 		cloud.smoothFollow.enabled = false;
 		ParticleSystem.MainModule main = cloud.sparks.main; 
 		main.startColor = color;

@@ -113,11 +113,10 @@ public class Tower : MonoBehaviour {
 				sections[i] = Pool.Instantiate(sectionPrefab);
 				sections[i].SetActive(false);
 
-				// TimeSpan.Milliseconds is the millisecond part only (0-999), not the total
-				// elapsed time.
-				while ((DateTime.Now - lastTime).Milliseconds > MAX_CACHE_MS) {
-					lastTime = DateTime.Now;
+				// The time starts again after the frame, so a frame longer than MAX_CACHE_MS yields once.
+				while ((DateTime.Now - lastTime).TotalMilliseconds > MAX_CACHE_MS) {
 					yield return null;
+					lastTime = DateTime.Now;
 				}
 			}
 

@@ -300,6 +300,13 @@ namespace Game.Tests {
 			Assert.Equal(("67%", "33%", "Epic"), (s.Text("fusionProbLabel"), s.Text("fusionFailProbLabel"), s.Text("fusionRarityLabel")));
 			Assert.Equal((1f, true), (group.alpha, group.interactable));
 			Assert.Equal(("500", "20", 0), (s.coinsRoot.GetComponentInChildren<Text>().text, s.gemsRoot.GetComponentInChildren<Text>().text, AvatarSettings.GetSettings("spotted").stock));
+			// A free fuse drops both prices to zero at the next swaps: the button lets its tags go back to the
+			// pool once, so two tags made after are two.
+			GoToFussionScreenButton.freeFuse = true;
+			Drag(cloud, s.Slots[3].transform);
+			Drag(cloud, s.Slots[3].transform);
+			Assert.NotSame(UIWidgetMaker.Instance.MakeFloatingPriceTagGems(null), UIWidgetMaker.Instance.MakeFloatingPriceTagGems(null));
+			GoToFussionScreenButton.freeFuse = false;
 
 			// Leaving clears the slots: the owned go back to stock, the unpaid one leaves the cart.
 			GeneralUI.Instance.Back();
@@ -307,6 +314,23 @@ namespace Game.Tests {
 			Assert.Equal((3, 0), (AvatarSettings.GetSettings("spotted").stock, GeneralUI.Instance.gemsUI.cartValue));
 			Frames(2.2f);
 			Assert.Equal((0f, 1f), (Camera.main.transform.position.y, Time.timeScale));
+			Assert.Empty(EngineHost.Errors);
+		}
+
+		// Leaving while the way in still fades back from black clears the overlay.
+		[Fact]
+		public void LeavingDuringTheFadeInClearsTheOverlay() {
+			var s = Build();
+			var settings = AvatarSettings.GetSettings("brown");
+			UnlockManager.Instance.UnlockAvatar(settings.avatarPrefab);
+			settings.stock = 1;
+			s.button.GetComponent<Button>().onClick.Invoke();
+			Frames(2f);
+			Assert.Same(s.fusionScreen, ScreenCanvas.GetCurrentScreenCanvasPrefab());
+
+			GeneralUI.Instance.Back();
+			Frames(2.2f);
+			Assert.Equal(0f, ((SpriteRenderer)Get(CameraController.Instance, "overlay")).color.a);
 			Assert.Empty(EngineHost.Errors);
 		}
 
