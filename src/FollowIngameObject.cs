@@ -45,12 +45,12 @@ public class FollowIngameObject : MonoBehaviour
         }
 
         Vector3 ingamePos = target.position + ingameOffset;
-        Vector2 ViewportPosition = Camera.main.WorldToViewportPoint(ingamePos);
+        Vector2 viewportPos = Camera.main.WorldToViewportPoint(ingamePos);
         // Viewport coordinates (0-1) times canvas pixel size give screen pixels. Example: 0.5 on a
         // 1080-wide canvas is x 540, before uiOffset is added.
-        Vector2 Delta = new Vector2(GetComponentInParent<Canvas>().pixelRect.size.x * ViewportPosition.x,
-                                    GetComponentInParent<Canvas>().pixelRect.size.y * ViewportPosition.y) + uiOffset;
+        Vector2 screenPos = new Vector2(GetComponentInParent<Canvas>().pixelRect.size.x * viewportPos.x,
+                                        GetComponentInParent<Canvas>().pixelRect.size.y * viewportPos.y) + uiOffset;
 
-        transform.position = Delta;
+        transform.position = screenPos;
     }
 }

@@ -105,7 +105,7 @@ public class FusionButton : MonoBehaviour {
         priceTag.transform.localRotation = Quaternion.identity;
     }
 
-    void OnAvatarSwapped(Avatar prev, Avatar curr) {
+    void OnAvatarSwapped(Avatar avatarIn, Avatar avatarOut) {
         UpdatePriceTag();
     }
 }

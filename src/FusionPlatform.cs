@@ -175,13 +175,13 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 	/// Both avatars are unmarked first; the recalculation below marks only those still in a slot,
 	/// so the one swapped out can float again.
 	/// </summary>
-	void OnAvatarSwapped(Avatar prev, Avatar curr) {
+	void OnAvatarSwapped(Avatar avatarIn, Avatar avatarOut) {
 		if (!IsVisible)
 			return;
-		if (prev != null)
-			prev.inFusionPlatform = false;
-		if (curr != null)
-			curr.inFusionPlatform = false;
+		if (avatarIn != null)
+			avatarIn.inFusionPlatform = false;
+		if (avatarOut != null)
+			avatarOut.inFusionPlatform = false;
 
 		CalculateSuccessProbAndRarity();
 	}
@@ -400,15 +400,15 @@ public class FusionPlatform : Singleton<FusionPlatform> {
 		}
 
 		private bool CheckMoney() {
-			int cost = CalculateCost("gems", includeShoppingCart: true);
-			int fuseCost = CalculateCost("coins", includeShoppingCart: true);
+			int gemsCost = CalculateCost("gems", includeShoppingCart: true);
+			int coinsCost = CalculateCost("coins", includeShoppingCart: true);
 
 			int vcCoinCount = Services.GetInstance().GetStore().GetVCCount("coins");
 			int vcGemCount = Services.GetInstance().GetStore().GetVCCount("gems");
 			// Either currency falling short opens the store with both required amounts.
-			if (cost > vcGemCount || fuseCost > vcCoinCount) {
+			if (gemsCost > vcGemCount || coinsCost > vcCoinCount) {
 				// Not enough money. Start store with specific VC count:
-				StoreScreen.GoToStoreScreen(fuseCost, cost, OnStoreReady);
+				StoreScreen.GoToStoreScreen(coinsCost, gemsCost, OnStoreReady);
 				return false;
 			}
 

@@ -59,7 +59,7 @@ public class THDragToFuse : TutorialHandMoment
         GameEventDispatcher.OnAvatarSwapped -= OnAvatarSwapped;
     }
 
-    private void OnAvatarSwapped(Avatar arg1, Avatar arg2)
+    private void OnAvatarSwapped(Avatar avatarIn, Avatar avatarOut)
     {
         Disable();
     }

@@ -21,9 +21,9 @@ public class THTapToBuild : TutorialHandMoment
         GameEventDispatcher.OnStateChanged -= OnStateChanged;
     }
 
-    private void OnStateChanged(GameState arg1, GameState arg2)
+    private void OnStateChanged(GameState previous, GameState current)
     {
-        if (arg2 is BuildState)
+        if (current is BuildState)
         {
             root.SetActive(true);
         }

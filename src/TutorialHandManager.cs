@@ -41,15 +41,15 @@ public class TutorialHandManager : Singleton<TutorialHandManager>
     /// </summary>
     private void LoadMementoFromStorage()
     {
-        var store = Services.GetInstance().GetPersistentStorage();
-        if (store.HasKey(SAVE_KEY) && store.GetKeyVersion(SAVE_KEY) == SAVE_VERSION)
+        var storage = Services.GetInstance().GetPersistentStorage();
+        if (storage.HasKey(SAVE_KEY) && storage.GetKeyVersion(SAVE_KEY) == SAVE_VERSION)
         {
-            memento = store.Load<Memento>(SAVE_KEY, false);
+            memento = storage.Load<Memento>(SAVE_KEY, false);
         }
         else
         {
             memento = new Memento();
-            store.Register(SAVE_KEY, memento, SAVE_VERSION, false);
+            storage.Register(SAVE_KEY, memento, SAVE_VERSION, false);
         }
     }
 
@@ -128,7 +128,7 @@ public class TutorialHandManager : Singleton<TutorialHandManager>
         }
     }
 
-    private void OnOpenStoreScreen(bool obj)
+    private void OnOpenStoreScreen(bool fromButton)
     {
         HideTutorialHand();
     }

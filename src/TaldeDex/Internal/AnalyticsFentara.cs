@@ -106,7 +106,7 @@ namespace TaldeDex.Internal {
         /// leftHanded and notifActive are sent as the strings "true"/"false", not as JSON booleans.
         /// </summary>
         public void EnterScreen(string name) {
-            var not = Services.GetInstance().GetNotifications();
+            var notifications = Services.GetInstance().GetNotifications();
             var m = new Dictionary<string, object>();
             m["identifier"] = GetRegIdentifier();
             m["type"] = "EnterScreen";
@@ -115,7 +115,7 @@ namespace TaldeDex.Internal {
             m["featuresBought"] = gameMetrics.GetFeaturesBought();
             m["bestScore"] = gameMetrics.GetMaxScoreAchieved();
             m["fbFriendCount"] = gameMetrics.GetFacebookFriends();
-            m["notifActive"] = not.IsNotificationsEnabled() ? "true" : "false";
+            m["notifActive"] = notifications.IsNotificationsEnabled() ? "true" : "false";
             m["featuresUnlocked"] = gameMetrics.GetFeaturesUnlocked();
             memento.analyticsMessages.Add(MiniJSON.Json.Serialize(m));
         }

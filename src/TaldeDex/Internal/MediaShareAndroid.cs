@@ -15,13 +15,13 @@ namespace TaldeDex.Internal {
 		/// only the latest JSON exists in the cache.
 		/// </summary>
 		public void MailJSON(String json) {
-			var txtFileName = Application.temporaryCachePath + "/gdparams_new.json";
+			var jsonFileName = Application.temporaryCachePath + "/gdparams_new.json";
 			try {
-				File.Delete(txtFileName);
+				File.Delete(jsonFileName);
 			} catch (Exception) {
 			}
-			File.WriteAllText(txtFileName, json);
-			javaObj.Call("MailJSONFile", txtFileName);
+			File.WriteAllText(jsonFileName, json);
+			javaObj.Call("MailJSONFile", jsonFileName);
 		}
 
 		public void ShareImage(string fileName) {

@@ -409,9 +409,9 @@ namespace TaldeDex.Internal
 			// Success
 			Log.d("Loading cloud memento!");
 
-            using (MemoryStream unzippedStream = new MemoryStream(dataB))
+            using (MemoryStream encodedStream = new MemoryStream(dataB))
 
-            using (CryptoStream cs = new CryptoStream(unzippedStream, new FromBase64Transform(), CryptoStreamMode.Read))
+            using (CryptoStream cs = new CryptoStream(encodedStream, new FromBase64Transform(), CryptoStreamMode.Read))
             using (GZipInputStream stream = new GZipInputStream(cs))
 			{
                 BinaryFormatter bf = new BinaryFormatter();

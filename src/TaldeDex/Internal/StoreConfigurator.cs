@@ -163,18 +163,18 @@ namespace TaldeDex.Internal
             }
         }
 
-        private void AddInAppInventory(List<object> timers)
+        private void AddInAppInventory(List<object> inventories)
         {
-            foreach (Dictionary<string, object> timer in timers)
+            foreach (Dictionary<string, object> inventory in inventories)
             {
-                var sku = (string) timer["sku"];
-                var packs = (int) (long) timer["packs"];
-                var count = (int) (long) timer["count"];
-                var referencePrice = (double) timer["price"];
+                var sku = (string) inventory["sku"];
+                var packs = (int) (long) inventory["packs"];
+                var count = (int) (long) inventory["count"];
+                var referencePrice = (double) inventory["price"];
                 object category;
                 string cat = string.Empty;
 
-                if (!timer.TryGetValue("category", out category))
+                if (!inventory.TryGetValue("category", out category))
                 {
                     cat = "default";
                 }
@@ -358,10 +358,10 @@ namespace TaldeDex.Internal
             {
                 var dict = (Dictionary<string, object>) batchInfo.Value;
                 var lowLevel = (int) (long) dict["low_batch_level"];
-                var minsTofill = (int) (long) dict["minutes_to_fill"];
+                var minsToFill = (int) (long) dict["minutes_to_fill"];
                 var fillCount = (int) (long) dict["batch_fill_count"];
 
-                this.store.ConfigureBatchParams(batchInfo.Key, lowLevel, minsTofill, fillCount);
+                this.store.ConfigureBatchParams(batchInfo.Key, lowLevel, minsToFill, fillCount);
             }
         }
 
@@ -381,33 +381,33 @@ namespace TaldeDex.Internal
             }
         }
 
-        private void AddInGameInventory(List<object> timers)
+        private void AddInGameInventory(List<object> inventories)
         {
-            foreach (Dictionary<string, object> timer in timers)
+            foreach (Dictionary<string, object> inventory in inventories)
             {
-                var sku = (string) timer["sku"];
-                var packs = (int) (long) timer["packs"];
-                var count = (int) (long) timer["count"];
-                var payGem = (string) timer["pay_gem"];
-                var payCount = (int) (long) timer["pay_count"];
+                var sku = (string) inventory["sku"];
+                var packs = (int) (long) inventory["packs"];
+                var count = (int) (long) inventory["count"];
+                var payGem = (string) inventory["pay_gem"];
+                var payCount = (int) (long) inventory["pay_count"];
                 var priceIncrementFactor = 0f;
                 var priceFactorFnc = "plain";
                 // Without "price_cap" the cap stays 0.
                 var priceCap = 0;
 
-                if (timer.ContainsKey("price_increment_factor"))
+                if (inventory.ContainsKey("price_increment_factor"))
                 {
-                    priceIncrementFactor = (float) (double) timer["price_increment_factor"];
+                    priceIncrementFactor = (float) (double) inventory["price_increment_factor"];
                 }
                 
-                if (timer.ContainsKey("price_factor_fnc"))
+                if (inventory.ContainsKey("price_factor_fnc"))
                 {
-                    priceFactorFnc = (string) timer["price_factor_fnc"];
+                    priceFactorFnc = (string) inventory["price_factor_fnc"];
                 }
                 
-                if (timer.ContainsKey("price_cap"))
+                if (inventory.ContainsKey("price_cap"))
                 {
-                    priceCap = (int) (long) timer["price_cap"];
+                    priceCap = (int) (long) inventory["price_cap"];
                 }
                 
                 this.store.RegisterProduct(new ProductInGameInventory(sku, packs, count, payGem, payCount, priceIncrementFactor, priceFactorFnc, priceCap));
