@@ -7,8 +7,8 @@ using System.Collections;
 /// Fusion scene UI: odds labels, result rarity and a brief success or fail message.
 /// </summary>
 public class FusionScreen : SimpleScreenCanvas {
-    private const string FUSE_SCREEN_ENTER_WISE_EVENT = "sfx_ui_fuse_screen_enter";
-    private const string FUSE_SCREEN_EXIT_WISE_EVENT = "sfx_ui_fuse_screen_exit";
+    private const string FUSE_SCREEN_ENTER_WWISE_EVENT = "sfx_ui_fuse_screen_enter";
+    private const string FUSE_SCREEN_EXIT_WWISE_EVENT = "sfx_ui_fuse_screen_exit";
 
     private const string PROBS_FORMAT = "{0:0.##}%";
     private const float MESSAGE_DURATION = 2;
@@ -36,7 +36,7 @@ public class FusionScreen : SimpleScreenCanvas {
     Coroutine messageCoroutine = null;
     
     protected override void OnEnter(Vector2 transitionDir) {
-        AkSoundEngine.PostEvent(FUSE_SCREEN_ENTER_WISE_EVENT, GameManager.Instance.gameObject);
+        AkSoundEngine.PostEvent(FUSE_SCREEN_ENTER_WWISE_EVENT, GameManager.Instance.gameObject);
 
         base.OnEnter(transitionDir);
 
@@ -53,7 +53,7 @@ public class FusionScreen : SimpleScreenCanvas {
     }
 
     protected override void OnExit(Vector2 transitionDir) {
-        AkSoundEngine.PostEvent(FUSE_SCREEN_EXIT_WISE_EVENT, GameManager.Instance.gameObject);
+        AkSoundEngine.PostEvent(FUSE_SCREEN_EXIT_WWISE_EVENT, GameManager.Instance.gameObject);
 
         base.OnExit(transitionDir);
 

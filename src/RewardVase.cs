@@ -214,7 +214,7 @@ public class RewardVase : Vase {
 		// Init runs base.Start itself, so base setup happens only when Init is called.
 		base.Start();
 		SetupRewards();
-		rewardSlotsParent = (GameObject) Instantiate( rewardSlotsPrefab );
+		rewardSlotsParent = Instantiate( rewardSlotsPrefab );
 		rewardSlotsParent.transform.SetParent( transform, false );		
 		rewardSlots = new Transform[ rewardSlotsParent.transform.childCount ];
 		vaseTag.SetPriceTextOnly( Services.GetInstance().GetI18NSupport().LocalizeString( OPEN_NOW ) );
@@ -413,7 +413,7 @@ public class RewardVase : Vase {
 		genie.vases.RemoveVase( this );
 		Pool.Destroy( openButton );
 		yield return new WaitForSeconds( puffAnimationDelay );
-		GameObject storageVaseGO = (GameObject)Instantiate( Singleton<GameManager>.Instance.genieReferences.storageVasePrefab );
+		GameObject storageVaseGO = Instantiate( Singleton<GameManager>.Instance.genieReferences.storageVasePrefab );
 		Singleton<OverlayScreen>.Instance.Add( storageVaseGO );
 		storageVaseGO.transform.position = Singleton<GameManager>.Instance.continueReferences.storageVaseReference.position;
 		// The default position is the main-menu reference. The genie reference replaces it while
@@ -443,7 +443,7 @@ public class RewardVase : Vase {
 
 		if ( currReward is CoinsReward ) {
 			int amount = ((CoinsReward)currReward).amount;
-			GameObject coinsEffect = (GameObject) Pool.Instantiate( coinsPopEffect );
+			GameObject coinsEffect = Pool.Instantiate( coinsPopEffect );
 			Singleton<OverlayScreen>.Instance.Add( coinsEffect );
 			coinsEffect.transform.position = rewardOrigin.position;
 			SpawnIndicators( "coins", amount );
@@ -451,7 +451,7 @@ public class RewardVase : Vase {
 			yield return new WaitForSeconds( puffAnimationCurrencyDelay );
 		} else if ( currReward is GemsReward ) {
 			int amount = ((GemsReward)currReward).amount;
-			GameObject gemsEffect = (GameObject) Pool.Instantiate( gemsPopEffect );
+			GameObject gemsEffect = Pool.Instantiate( gemsPopEffect );
 			Singleton<OverlayScreen>.Instance.Add( gemsEffect );
 			gemsEffect.transform.position = rewardOrigin.position;
 			SpawnIndicators( "gems", amount );

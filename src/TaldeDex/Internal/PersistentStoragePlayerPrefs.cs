@@ -54,7 +54,7 @@ namespace TaldeDex.Internal
 		// Write and read user version
 		private int MakeFullVersion(int v)
 		{
-            return (v & 0xFFFF) | (1 << 16);
+            return (v & 0xFFFF) | (SAVE_VERSION << 16);
 		}
 
 		private int GetUserVersion(int v)
@@ -145,7 +145,6 @@ namespace TaldeDex.Internal
 			if (CheckData(data, key) == false) return new T();
 
 			// Unzip and parse
-			using (MemoryStream ms = new MemoryStream())
 			using (MemoryStream s = new MemoryStream(data))
 			using (CryptoStream cs = new CryptoStream(s, new FromBase64Transform(), CryptoStreamMode.Read))
 			using (GZipInputStream stream = new GZipInputStream(cs))

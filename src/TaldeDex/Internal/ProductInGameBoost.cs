@@ -157,7 +157,7 @@ namespace TaldeDex.Internal
         private int CalcPayCount()
         {
             // Rounds up, so a base of 10 with a factor of 1.25 costs 13.
-            return (int)UnityEngine.Mathf.CeilToInt((payCount * priceFactor));
+            return UnityEngine.Mathf.CeilToInt((payCount * priceFactor));
         }
 
 		#endregion

@@ -82,8 +82,8 @@ namespace TaldeDex.Internal
             {
                 // Both the balance and the absolute total are credited, and the source is reported
                 // to analytics afterwards.
-                memento.gems[gemType] = (ProtectedInt)((int)memento.gems[gemType] + count);
-                memento.absGems[gemType] = (ProtectedInt)((int)memento.absGems[gemType] + count);
+                memento.gems[gemType] += count;
+                memento.absGems[gemType] += count;
                 analytics.SourceVirtualResource(gemType, count, GetProductType(), GetSku());
             }
         }

@@ -215,7 +215,7 @@ namespace TaldeDex.Internal
 
         private int CalcPayCount()
         {
-            var amt = (int)UnityEngine.Mathf.CeilToInt((payCount * priceFactor));
+            var amt = UnityEngine.Mathf.CeilToInt((payCount * priceFactor));
             // A cap of 0 or less means uncapped; otherwise the price is clamped to 0..priceCap.
             if (priceCap > 0)
             {

@@ -190,11 +190,11 @@ namespace TaldeDex.Internal
             {
                 var reducedPayCount = ((timerRef.RemainingTimePercent() * (1 - baseFactor) + baseFactor) * payCount);
 
-                return (int)UnityEngine.Mathf.CeilToInt((float)(reducedPayCount * PriceFactor()));
+                return UnityEngine.Mathf.CeilToInt(reducedPayCount * PriceFactor());
             }
             else
             {
-                return (int)UnityEngine.Mathf.CeilToInt(payCount * PriceFactor());
+                return UnityEngine.Mathf.CeilToInt(payCount * PriceFactor());
             }
         }
 

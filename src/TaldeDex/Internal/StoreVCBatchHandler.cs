@@ -32,7 +32,7 @@ namespace TaldeDex.Internal
             
             Store.BatchInfo batchInfo = gemsBatch["gems"];
 
-            if ((int) batchInfo.count <= this.lowBatchLevel)
+            if (batchInfo.count <= this.lowBatchLevel)
             {
                 if ((DateTime.Now - batchInfo.lastFill).TotalMinutes >= this.minutesToFill)
                 {
@@ -52,7 +52,7 @@ namespace TaldeDex.Internal
         {
             Store.BatchInfo batchInfo = gemsBatch["gems"];
 
-            if ((int) batchInfo.count < count)
+            if (batchInfo.count < count)
             {
                 if ((DateTime.Now - batchInfo.lastFill).TotalMinutes >= this.minutesToFill)
                 {
@@ -64,7 +64,7 @@ namespace TaldeDex.Internal
         private void FillBatch(Dictionary<string, Store.BatchInfo> gemsBatch)
         {
             Store.BatchInfo batchInfo = gemsBatch["gems"];
-            batchInfo.count = (ProtectedInt) ((int) batchInfo.count + this.batchFillCount);
+            batchInfo.count += this.batchFillCount;
             // The fill time is taken from local DateTime.Now, so comparisons are in local time. A
             // change of the clock shortens or stretches the wait.
             batchInfo.lastFill = DateTime.Now;
